@@ -1,0 +1,10 @@
+namespace CommBrake
+
+{
+    public class HexLineParser
+    {
+        public HexLineParser()
+        {
+        }
+    }
+}
