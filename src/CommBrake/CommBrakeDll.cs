@@ -7,8 +7,6 @@ using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using System.Collections.Generic;
 
-using DevelopCommBrake;
-
 namespace CommBrake
 {
 	//this attribute is important because without it this dll is not visible from the COM environment
@@ -44,6 +42,14 @@ namespace CommBrake
 		IntelHex,
 		MotorolaS19
 	} ;
+
+	/// <summary>	Options of EraseBlock, sent after the area	</summary>
+	[ComVisible(true)]
+	public enum eErase
+	{
+		Nothing = 0,
+		Calibration = 1
+	};
 
 	[ComVisible(true)]
 	public enum eEndian

@@ -388,7 +388,7 @@ namespace CommBrake
         }
 
         /// <summary>
-        /// Packs byte pairs into words. With MSB_First, 0x12 then 0x34 gives 0x1234; otherwise it
+        /// Packs byte pairs into words. With eEndian.Big, 0x12 then 0x34 gives 0x1234; otherwise it
         /// gives 0x3412. An odd trailing byte is dropped.
         /// </summary>
         public void Add(ByteList byteList)
@@ -397,7 +397,7 @@ namespace CommBrake
             int index = 0;
             foreach (byte value in byteList)
             {
-                if (endianType == eEndian.MSB_First)
+                if (endianType == eEndian.Big)
                 {
                     word <<= 8;
                     word += value;
