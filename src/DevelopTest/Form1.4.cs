@@ -15,10 +15,17 @@ namespace DevelopTest
     public partial class Form1 : Form
     {
         internal static string RegPath = "";
-
-        private delegate void OutTextDelegate(RichTextBox rtb, Color col, string text, bool timestamp);
     }
 
+
+    /// <summary>
+    /// Index word of GetInfoValues and RespInfoValues for the text entries.
+    /// </summary>
+    enum ServiceInfos
+    {
+        ProductName = 1,
+        ElnerioName = 2
+    }
 
     class SoftwareType
     {

@@ -16,7 +16,6 @@ using DevelopTest.Properties;
 using CommBrake;
 using System.Globalization;
 using System.Resources;
-using RENBEBEX.UI.ResourceCachedTool;
 using System.Security.Cryptography;
 using System.Runtime.InteropServices;
 using System.Timers;
@@ -43,6 +42,7 @@ namespace DevelopTest
         private string captionText;
         private bool doClosePort;
         private int stepSize = 1;
+        private int a;
 
         private System.ComponentModel.IContainer components;
         private System.Windows.Forms.Timer timer1;
@@ -423,14 +423,19 @@ namespace DevelopTest
             if (Program.comPort == -1)
             {
                 string s;
-                if (cSimpleRegistry.TryRead(RegPath, "comPort", out s, "") &&
+                if (cSimpleRegistry.TryRead(RegPath, "ComPort", out s, "") &&
                     toolStripCoxUart.Items.Contains(s))
                     toolStripCoxUart.Text = s;
                 if (toolStripCoxUart.Text == "" && toolStripCoxUart.Items.Count > 0)
                     toolStripCoxUart.SelectedIndex = 0;
             }
             else
+            {
                 toolStripCoxUart.Text = String.Format("COM{0}", Program.comPort);
+                // The port list holds no such item here, so the text alone opens nothing.
+                if (toolStripCoxUart.SelectedIndex == -1)
+                    cbxComPort_SelectedIndexChanged(null, null);
+            }
 
             cobUpdateBremsFile.Items.AddRange(mruUpdateBremsFile.list.ToArray());
             if (cobUpdateBremsFile.Items.Count > 0)
