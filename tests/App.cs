@@ -1,0 +1,71 @@
+using System;
+using System.Diagnostics;
+using System.Drawing;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using DevelopTest;
+
+namespace Tests
+{
+    /// <summary>Starts Form1 the way Program.Main does and reaches its controls and handlers.</summary>
+    static class App
+    {
+        const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+
+        public static T Get<T>(object target, string name)
+        {
+            return (T)target.GetType().GetField(name, Any).GetValue(target);
+        }
+
+        public static object Call(object target, string name, params object[] args)
+        {
+            Type type = target as Type ?? target.GetType();
+            return type.GetMethod(name, Any).Invoke(target is Type ? null : target, args);
+        }
+
+        /// <summary>Parses the options as Program.Main does, then creates and shows the window.</summary>
+        public static Form1 Start(params string[] args)
+        {
+            Program.comPort = -1;
+            Program.hideAll = Program.showDebug = Program.showOptions = Program.showBurn = false;
+            Program.showBurnDisplay = Program.showBurnBremse = Program.showCalibration = Program.showService = false;
+            Program.location = new Point(-1, -1);
+            Program.size = new Size(-1, -1);
+            Program.AutoClosePort = false;
+            Program.updateFileDisplay = Program.updateFileBremse = Program.updateFileCalibration = "";
+            Program.resourceFile = null;
+            Call(typeof(Program), "ParseArgs", new object[] { args });
+            var form = new Form1();
+            form.Show();
+            Application.DoEvents();
+            return form;
+        }
+
+        /// <summary>Runs the window's message loop until the condition holds or the time is up.</summary>
+        public static bool Pump(Func<bool> until, int milliseconds = 10000)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!until())
+            {
+                if (watch.ElapsedMilliseconds > milliseconds)
+                    return false;
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            return true;
+        }
+
+        public static void Close(Form1 form)
+        {
+            Form1.host.ClosePort();
+            form.Close();
+            form.Dispose();
+        }
+
+        public static string Log(Form1 form)
+        {
+            return Get<RichTextBox>(form, "rtbLog").Text;
+        }
+    }
+}
