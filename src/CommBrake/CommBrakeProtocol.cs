@@ -239,6 +239,9 @@ namespace CommBrake
                 serialPort.Open();
                 // take base-stream for communication (at this time we know the SerialPort is ready)
                 CommBrakeMsg.Set_IO_Stream(serialPort.BaseStream, serialPort);
+                // Mono's SerialPort never raises DataReceived: there a loop hands the handler its bytes.
+                if (Type.GetType("Mono.Runtime") != null)
+                    new System.Threading.Thread(MonoReceiveLoop) { IsBackground = true }.Start(serialPort);
             }
             catch (Exception ex)
             {
@@ -313,6 +316,15 @@ namespace CommBrake
         }
 
         #region Data Receiving
+
+        private void MonoReceiveLoop(object port)
+        {
+            while (((SerialPort)port).IsOpen)
+            {
+                serialPort_DataReceived(port, null);
+                System.Threading.Thread.Sleep(5);
+            }
+        }
 
         /// <summary>
         /// Runs on a SerialPort worker thread. At most 1000 bytes are taken per event and the rest

@@ -303,6 +303,9 @@ namespace DevelopTest
                 panelUpdateDisplay.Visible = Program.showBurnDisplay;
                 panelUpdateBremse.Visible = Program.showBurnBremse;
             }
+            // Mono leaves the page that becomes selected after a removal hidden.
+            if (tabControl.SelectedTab != null)
+                tabControl.SelectedTab.Show();
             tabControl.Refresh();
 
             // The crypted save button and the calibration key are only available when secrets are
