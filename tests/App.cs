@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
 using System.Reflection;
@@ -58,9 +59,21 @@ namespace Tests
 
         public static void Close(Form1 form)
         {
+            Form1.host.flashUpdate.isRunning = Form1.host.calibration.isRunning = false;
             Form1.host.ClosePort();
             form.Close();
             form.Dispose();
+        }
+
+        /// <summary>A full text calibration table (format 1, the given table version), as a user types it.</summary>
+        public static string[] Table(int version, string name = "\"Calib-Name\"", int lastValue = 1000)
+        {
+            var lines = new List<string> { "1, " + version + ", " + name + ", \"Device Name\" ; names",
+                "100 600 1000 2000 1 2 50", "1 1 1 1 1 1 1 1 1 1 1 1 1 1 1 1" };
+            for (int i = 0; i < 149; i++)
+                lines.Add((10 * i).ToString());
+            lines.Add(lastValue.ToString());
+            return lines.ToArray();
         }
 
         public static string Log(Form1 form)

@@ -10,18 +10,7 @@ namespace Tests
     /// <summary>Job 15: the library's own calls as the tool and a COM client use them.</summary>
     public class LibraryTests
     {
-        static readonly CommBrakeProtocol host = new CommBrakeProtocol();
-
-        /// <summary>A full text calibration table (format 1, the given table version), as a user types it.</summary>
-        internal static string[] Table(int version, string name = "\"Calib-Name\"", int lastValue = 1000)
-        {
-            var lines = new List<string> { "1, " + version + ", " + name + ", \"Device Name\" ; names",
-                "100 600 1000 2000 1 2 50", "1 1 1 1 1 1 1 1 1 1 1 1 1 1 1 1" };
-            for (int i = 0; i < 149; i++)
-                lines.Add((10 * i).ToString());
-            lines.Add(lastValue.ToString());
-            return lines.ToArray();
-        }
+        readonly CommBrakeProtocol host = new CommBrakeProtocol();
 
         static ByteList Frame(byte packetNr, byte cmd, byte[] data, int crcDelta = 0, int lengthDelta = 0)
         {
@@ -136,7 +125,7 @@ namespace Tests
             host.OnFlashUpdateInfo += onInfo;
             try
             {
-                ByteList data = host.calibration.TextToCalibrationData(Table(5));
+                ByteList data = host.calibration.TextToCalibrationData(App.Table(5));
                 Assert.True(infos.Count == 0, infos.Select(i => i.text).FirstOrDefault());
                 Assert.Equal(418, data.Count);
                 Assert.Equal(5, data[0]);
@@ -149,11 +138,11 @@ namespace Tests
                 Assert.Equal(new byte[] { (byte)crc, (byte)(crc >> 8) }, data.GetRange(416, 2).ToArray());
                 Assert.Empty(infos);
 
-                Assert.Empty(host.calibration.TextToCalibrationData(Table(5).Take(10).ToArray()));
+                Assert.Empty(host.calibration.TextToCalibrationData(App.Table(5).Take(10).ToArray()));
                 Assert.Contains("Not enough data expected 177 entrys, found: 34", infos.Last().text);
-                Assert.Empty(host.calibration.TextToCalibrationData(Table(5, lastValue: 70000)));
+                Assert.Empty(host.calibration.TextToCalibrationData(App.Table(5, lastValue: 70000)));
                 Assert.Contains(infos, i => i.text == "Err near line 153: Value too large, only 0-65535 is allowed");
-                Assert.Empty(host.calibration.TextToCalibrationData(Table(5, name: "\"A name that is too long\"")));
+                Assert.Empty(host.calibration.TextToCalibrationData(App.Table(5, name: "\"A name that is too long\"")));
                 Assert.Contains(infos, i => i.text == "Err near line 1: String too long, max length=14");
                 Assert.True(infos.All(i => i.isError && i.sourceCalib));
             }
@@ -166,7 +155,7 @@ namespace Tests
         [Fact]
         public void CalibrationEncryptionDecryptsWithSameKey()
         {
-            ByteList plain = host.calibration.TextToCalibrationData(Table(3));
+            ByteList plain = host.calibration.TextToCalibrationData(App.Table(3));
             uint[] key = { 0x01234567, 0x89ABCDEF, 0x0F1E2D3C, 0x4B5A6978 };
             ByteList crypted = host.calibration.CryptCalibData(plain, key, eEndian.Big);
             Assert.Equal(512, crypted.Count);
