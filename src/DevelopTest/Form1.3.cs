@@ -551,7 +551,7 @@ namespace DevelopTest
             }
         }
         /// <summary>
-        /// Builds a fixed stroke status message with fixed setup words and sends it in a loop, for
+        /// Builds a fixed stroke status message with fixed setup words and samples and loops it back, for
         /// testing the rower view without a device.
         /// </summary>
         void AddSimulatedStroke()
@@ -615,6 +615,8 @@ namespace DevelopTest
             foobar.AddInt16(200);    //rpmFilter
             foobar.AddInt16(198);    //rpmLAFilter
             foobar.AddInt16(10);    //strokestate
+            foreach (int sample in foobar2)
+                foobar.AddUInt16((UInt16)sample);
             a *= 2;
             foobar.LoopSend();
         }
@@ -789,6 +791,9 @@ namespace DevelopTest
             foreach (int index in lindex)
             {
                 DataRowView drv = dgv.Rows[index].DataBoundItem as DataRowView;
+                // Mono reports the selection change while a filter rebinds the rows, before they are bound.
+                if (drv == null)
+                    continue;
                 DataSetStroke.tStrokeRow dataRow = drv.Row as DataSetStroke.tStrokeRow;
                 string pulseText = dataRow.pulseText;
                 int strokeNo = dataRow.strokeNumber;
