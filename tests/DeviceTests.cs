@@ -60,6 +60,10 @@ namespace Tests
                     App.Get<CheckBox>(form, "cbxAutoPoll").Checked = true;
                     int before = int.Parse(counter.Text.Substring(3));
                     Assert.True(App.Pump(() => int.Parse(counter.Text.Substring(3)) >= before + 3));
+                    // with auto-send logging the polled replies are logged
+                    App.Get<ToolStripMenuItem>(form, "logAutoSendToolStripMenuItem").Checked = true;
+                    int logged = App.Log(form).Length;
+                    Assert.True(App.Pump(() => App.Log(form).Substring(logged).Contains("CBC_Versions")));
                     App.Get<CheckBox>(form, "cbxAutoPoll").Checked = false;
 
                     // text commands and the display controls go out as text lines
@@ -73,6 +77,11 @@ namespace Tests
                     foreach (string line in new[] { "SI4720", "SI4733", "SI4604 50", "SI4605 7", "SI4606 30" })
                         Assert.True(App.Pump(() => App.Log(form).Contains("RCV: OK " + line)), line + "\n" + App.Log(form));
                     Assert.Equal(50, App.Get<HScrollBar>(form, "hscrollRPM").Value);
+                    // auto-send repeats the text line
+                    App.Get<CheckBox>(form, "cboxAutoSendAscii").Checked = true;
+                    logged = App.Log(form).Length;
+                    Assert.True(App.Pump(() => App.Log(form).Substring(logged).Split(new[] { "RCV: OK SI4720" }, StringSplitOptions.None).Length > 3));
+                    App.Get<CheckBox>(form, "cboxAutoSendAscii").Checked = false;
                 }
                 finally
                 {
@@ -114,6 +123,11 @@ namespace Tests
                     serial.Text = "12345678";
                     App.Get<Button>(form, "btnServiceSaveSerial").PerformClick();
                     Assert.True(App.Pump(() => serial.Text == "12345678" && !serial.Enabled), App.Log(form));
+
+                    // the calibration chosen for the service tab ("<default>" here) is written from there
+                    App.Get<Button>(form, "btnServiceWriteCalibration").PerformClick();
+                    var result = App.Get<Label>(form, "lblServiceCalibResult");
+                    Assert.True(App.Pump(() => result.Text == "Calibration ready" && elnerioName.Text == "Default device", 20000), result.Text);
                 }
                 finally
                 {

@@ -138,6 +138,20 @@ namespace Tests
                     App.Get<Button>(form, "btnSend").PerformClick();
                     Assert.True(App.Pump(() => App.Log(form).Contains(" 17 08 00 01 45 64 69 74 65 64 ")), App.Log(form));
 
+                    // a *.kc0 file as the tool saves one (table crypted with the tool's kc0 key) goes out decrypted
+                    ByteList table = Form1.host.calibration.TextToCalibrationData(App.Table(5));
+                    var kc0 = new HexLoader(eFileType.MotorolaS19, 2, 0xffff);
+                    kc0.memory.endianType = eEndian.Little;
+                    kc0.memory.AddRange(0x1E00, Form1.host.calibration.CryptCalibData(table, new uint[4], eEndian.Big));
+                    Assert.True(kc0.SaveToFile(file + ".kc0", table.GetRange(0, 0x24)));
+                    Select(form, file + ".kc0");
+                    Assert.StartsWith("Calibration loaded", App.Get<RichTextBox>(form, "rtbCalibration").Text);
+                    Assert.Equal("Calibration ready", WriteCalibration(form));
+                    App.Get<TabControl>(form, "tabControl").SelectedTab = App.Get<TabPage>(form, "tabPageCommunication");
+                    App.Get<Button>(form, "btnSend").PerformClick();
+                    Assert.True(App.Pump(() => App.Log(form).Contains(" 17 0C 00 01 43 61 6C 69 62 2D 4E 61 6D 65 ")), App.Log(form));
+                    File.Delete(file + ".kc0");
+
                     File.WriteAllLines(file, App.Table(6));
                     Select(form, "<default>");
                     Select(form, file);

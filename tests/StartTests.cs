@@ -36,6 +36,38 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void OptionsMenuAndRecentFilesKeptInRegistry()
+        {
+            string file = "/tmp/recent-" + Guid.NewGuid().ToString("N") + ".sc";
+            Form1 form = App.Start("-show", "options", "-show", "burnbremse");
+            try
+            {
+                Assert.True(App.Get<ToolStripMenuItem>(form, "optionsToolStripMenuItem").Visible);
+                var expert = App.Get<ToolStripMenuItem>(form, "expertSettingsToolStripMenuItem");
+                expert.PerformClick();
+                Assert.True(expert.Checked);
+                Assert.True(App.Get<GroupBox>(form, "grbFlashExpertSettings").Visible);
+                App.Get<ComboBox>(form, "cobUpdateBremsFile").Text = file;
+                App.Get<Button>(form, "btnStartUpdate").PerformClick();
+                Assert.StartsWith("File import error: ", App.Get<Label>(form, "lbFlashUpdateStatus").Text);
+            }
+            finally
+            {
+                App.Close(form);
+            }
+            form = App.Start("-show", "burnbremse");
+            try
+            {
+                Assert.Equal(file, App.Get<ComboBox>(form, "cobUpdateBremsFile").Items[0]);
+                Assert.False(App.Get<ToolStripMenuItem>(form, "optionsToolStripMenuItem").Visible);
+            }
+            finally
+            {
+                App.Close(form);
+            }
+        }
+
         [Theory]
         [InlineData("-com")]
         [InlineData("-size 10 ten")]
