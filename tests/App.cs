@@ -57,6 +57,25 @@ namespace Tests
             return true;
         }
 
+        /// <summary>Starts the stand-in device and the window on its port, runs the test, closes both.</summary>
+        public static void WithDevice(string[] options, Action<Form1, Device> test, int bootRevision = 3400, int tableVersion = 5)
+        {
+            using (var device = new Device(bootRevision, tableVersion))
+            {
+                var args = new List<string> { "-com", device.Com.ToString() };
+                args.AddRange(options);
+                Form1 form = Start(args.ToArray());
+                try
+                {
+                    test(form, device);
+                }
+                finally
+                {
+                    Close(form);
+                }
+            }
+        }
+
         public static void Close(Form1 form)
         {
             Form1.host.flashUpdate.isRunning = Form1.host.calibration.isRunning = false;

@@ -34,63 +34,47 @@ namespace Tests
         [Fact]
         public void BrakeControllerFlashesS19AndRefusesWrongFiles()
         {
-            using (var device = new Device())
+            App.WithDevice(new[] { "-show", "burnbremse" }, (form, device) =>
             {
-                Form1 form = App.Start("-com", device.Com.ToString(), "-show", "burnbremse");
-                try
-                {
-                    App.Get<ToolStripMenuItem>(form, "logUpdateToolStripMenuItem").Checked = true;
-                    var status = App.Get<Label>(form, "lbFlashUpdateStatus");
-                    ushort[] flash;
-                    App.Get<ComboBox>(form, "cobUpdateBremsFile").Text = BrakeFile(0xFFFF, out flash);
-                    App.Get<Button>(form, "btnStartUpdate").PerformClick();
-                    Assert.True(App.Pump(() => status.Text == "Application started", 30000), App.Log(form));
-                    Assert.Contains("Flash finished", App.Log(form));
-                    // the stand-in answers StartApp with the CRC of what it holds
-                    byte[] image = flash.SelectMany(w => new[] { (byte)w, (byte)(w >> 8) }).ToArray();
-                    Assert.Contains(StartAppReply(CRC16.calc_crc16(0, image)), App.Log(form));
+                App.Get<ToolStripMenuItem>(form, "logUpdateToolStripMenuItem").Checked = true;
+                var status = App.Get<Label>(form, "lbFlashUpdateStatus");
+                ushort[] flash;
+                App.Get<ComboBox>(form, "cobUpdateBremsFile").Text = BrakeFile(0xFFFF, out flash);
+                App.Get<Button>(form, "btnStartUpdate").PerformClick();
+                Assert.True(App.Pump(() => status.Text == "Application started", 30000), App.Log(form));
+                Assert.Contains("Flash finished", App.Log(form));
+                // the stand-in answers StartApp with the CRC of what it holds
+                byte[] image = flash.SelectMany(w => new[] { (byte)w, (byte)(w >> 8) }).ToArray();
+                Assert.Contains(StartAppReply(CRC16.calc_crc16(0, image)), App.Log(form));
 
-                    App.Get<ComboBox>(form, "cobUpdateBremsFile").Text = BrakeFile(1234, out flash);
-                    App.Get<Button>(form, "btnStartUpdate").PerformClick();
-                    Assert.True(App.Pump(() => status.Text == "Invalid file, expected a *.SC file"), status.Text);
+                App.Get<ComboBox>(form, "cobUpdateBremsFile").Text = BrakeFile(1234, out flash);
+                App.Get<Button>(form, "btnStartUpdate").PerformClick();
+                Assert.True(App.Pump(() => status.Text == "Invalid file, expected a *.SC file"), status.Text);
 
-                    App.Get<ComboBox>(form, "cobUpdateBremsFile").Text = BrakeFile(3102, out flash);
-                    App.Get<Button>(form, "btnStartUpdate").PerformClick();
-                    Assert.True(App.Pump(() => status.Text == "Wrong update file(Boot r3102 for BremsCtrl-Boot r3400"), App.Log(form));
-                }
-                finally
-                {
-                    App.Close(form);
-                }
-            }
+                App.Get<ComboBox>(form, "cobUpdateBremsFile").Text = BrakeFile(3102, out flash);
+                App.Get<Button>(form, "btnStartUpdate").PerformClick();
+                Assert.True(App.Pump(() => status.Text == "Wrong update file(Boot r3102 for BremsCtrl-Boot r3400"), App.Log(form));
+            });
         }
 
         [Fact]
         public void DisplayFlashesIntelHexImage()
         {
-            using (var device = new Device())
+            App.WithDevice(new[] { "-show", "burndisplay" }, (form, device) =>
             {
-                Form1 form = App.Start("-com", device.Com.ToString(), "-show", "burndisplay");
-                try
-                {
-                    string file = Path.GetTempFileName();
-                    File.WriteAllLines(file, new[] { ":020000040000FA", ":048000000102030472", ":020000040007F3", ":02FFFE00AA5502", ":00000001FF" });
-                    CommBrakeMsg startApp = null;
-                    Form1.host.OnReceive += m => { if (m.cmd == eCommBrakeCmd.CBC_StartApp) startApp = m; };
-                    App.Get<ComboBox>(form, "cobUpdateDisplayFile").Text = file;
-                    App.Get<Button>(form, "btnUpdateDisplay").PerformClick();
-                    var status = App.Get<Label>(form, "lbFlashUpdateStatus");
-                    Assert.True(App.Pump(() => status.Text == "Application started", 120000), status.Text);
-                    byte[] image = Enumerable.Repeat((byte)0xFF, 0x78000).ToArray();
-                    new byte[] { 1, 2, 3, 4 }.CopyTo(image, 0);
-                    new byte[] { 0xAA, 0x55 }.CopyTo(image, 0x7FFFE - 0x8000);
-                    Assert.Contains(StartAppReply(CRC16.calc_crc16(0, image)), startApp.ToString());
-                }
-                finally
-                {
-                    App.Close(form);
-                }
-            }
+                string file = Path.GetTempFileName();
+                File.WriteAllLines(file, new[] { ":020000040000FA", ":048000000102030472", ":020000040007F3", ":02FFFE00AA5502", ":00000001FF" });
+                CommBrakeMsg startApp = null;
+                Form1.host.OnReceive += m => { if (m.cmd == eCommBrakeCmd.CBC_StartApp) startApp = m; };
+                App.Get<ComboBox>(form, "cobUpdateDisplayFile").Text = file;
+                App.Get<Button>(form, "btnUpdateDisplay").PerformClick();
+                var status = App.Get<Label>(form, "lbFlashUpdateStatus");
+                Assert.True(App.Pump(() => status.Text == "Application started", 120000), status.Text);
+                byte[] image = Enumerable.Repeat((byte)0xFF, 0x78000).ToArray();
+                new byte[] { 1, 2, 3, 4 }.CopyTo(image, 0);
+                new byte[] { 0xAA, 0x55 }.CopyTo(image, 0x7FFFE - 0x8000);
+                Assert.Contains(StartAppReply(CRC16.calc_crc16(0, image)), startApp.ToString());
+            });
         }
 
         static void Select(Form1 form, string calibration)
@@ -114,55 +98,47 @@ namespace Tests
         [Fact]
         public void CalibrationTablesGoOutPlainBelow3425AndWrongVersionIsReported()
         {
-            using (var device = new Device(3400, 5))
+            App.WithDevice(new[] { "-show", "calibration", "-show", "debug" }, (form, device) =>
             {
-                Form1 form = App.Start("-com", device.Com.ToString(), "-show", "calibration", "-show", "debug");
-                try
-                {
-                    Select(form, "<default>");
-                    Assert.Equal("Calibration ready", WriteCalibration(form));
-                    Assert.Equal(105, App.Get<ToolStripProgressBar>(form, "toolStripProgressBar1").Value);
+                Select(form, "<default>");
+                Assert.Equal("Calibration ready", WriteCalibration(form));
+                Assert.Equal(105, App.Get<ToolStripProgressBar>(form, "toolStripProgressBar1").Value);
 
-                    // a text table from a file, edited in the window
-                    string file = Path.GetTempFileName();
-                    File.WriteAllLines(file, App.Table(5));
-                    Select(form, file);
-                    var text = App.Get<RichTextBox>(form, "rtbCalibration");
-                    Assert.False(text.ReadOnly);
-                    text.Text = text.Text.Replace("Calib-Name", "Edited");
-                    Assert.Equal("OK", App.Get<Label>(form, "lbFlashUpdateStatus").Text);
-                    Assert.Equal("Calibration ready", WriteCalibration(form));
-                    // the stand-in now names itself from the table it holds
-                    App.Get<TabControl>(form, "tabControl").SelectedTab = App.Get<TabPage>(form, "tabPageCommunication");
-                    App.Get<ComboBox>(form, "coxBarcode").Text = "16 00 01";
-                    App.Get<Button>(form, "btnSend").PerformClick();
-                    Assert.True(App.Pump(() => App.Log(form).Contains(" 17 08 00 01 45 64 69 74 65 64 ")), App.Log(form));
+                // a text table from a file, edited in the window
+                string file = Path.GetTempFileName();
+                File.WriteAllLines(file, App.Table(5));
+                Select(form, file);
+                var text = App.Get<RichTextBox>(form, "rtbCalibration");
+                Assert.False(text.ReadOnly);
+                text.Text = text.Text.Replace("Calib-Name", "Edited");
+                Assert.Equal("OK", App.Get<Label>(form, "lbFlashUpdateStatus").Text);
+                Assert.Equal("Calibration ready", WriteCalibration(form));
+                // the stand-in now names itself from the table it holds
+                App.Get<TabControl>(form, "tabControl").SelectedTab = App.Get<TabPage>(form, "tabPageCommunication");
+                App.Get<ComboBox>(form, "coxBarcode").Text = "16 00 01";
+                App.Get<Button>(form, "btnSend").PerformClick();
+                Assert.True(App.Pump(() => App.Log(form).Contains(" 17 08 00 01 45 64 69 74 65 64 ")), App.Log(form));
 
-                    // a *.kc0 file as the tool saves one (table crypted with the tool's kc0 key) goes out decrypted
-                    ByteList table = Form1.host.calibration.TextToCalibrationData(App.Table(5));
-                    var kc0 = new HexLoader(eFileType.MotorolaS19, 2, 0xffff);
-                    kc0.memory.endianType = eEndian.Little;
-                    kc0.memory.AddRange(0x1E00, Form1.host.calibration.CryptCalibData(table, new uint[4], eEndian.Big));
-                    Assert.True(kc0.SaveToFile(file + ".kc0", table.GetRange(0, 0x24)));
-                    Select(form, file + ".kc0");
-                    Assert.StartsWith("Calibration loaded", App.Get<RichTextBox>(form, "rtbCalibration").Text);
-                    Assert.Equal("Calibration ready", WriteCalibration(form));
-                    App.Get<TabControl>(form, "tabControl").SelectedTab = App.Get<TabPage>(form, "tabPageCommunication");
-                    App.Get<Button>(form, "btnSend").PerformClick();
-                    Assert.True(App.Pump(() => App.Log(form).Contains(" 17 0C 00 01 43 61 6C 69 62 2D 4E 61 6D 65 ")), App.Log(form));
-                    File.Delete(file + ".kc0");
+                // a *.kc0 file as the tool saves one (table crypted with the tool's kc0 key) goes out decrypted
+                ByteList table = Form1.host.calibration.TextToCalibrationData(App.Table(5));
+                var kc0 = new HexLoader(eFileType.MotorolaS19, 2, 0xffff);
+                kc0.memory.endianType = eEndian.Little;
+                kc0.memory.AddRange(0x1E00, Form1.host.calibration.CryptCalibData(table, new uint[4], eEndian.Big));
+                Assert.True(kc0.SaveToFile(file + ".kc0", table.GetRange(0, 0x24)));
+                Select(form, file + ".kc0");
+                Assert.StartsWith("Calibration loaded", App.Get<RichTextBox>(form, "rtbCalibration").Text);
+                Assert.Equal("Calibration ready", WriteCalibration(form));
+                App.Get<TabControl>(form, "tabControl").SelectedTab = App.Get<TabPage>(form, "tabPageCommunication");
+                App.Get<Button>(form, "btnSend").PerformClick();
+                Assert.True(App.Pump(() => App.Log(form).Contains(" 17 0C 00 01 43 61 6C 69 62 2D 4E 61 6D 65 ")), App.Log(form));
+                File.Delete(file + ".kc0");
 
-                    File.WriteAllLines(file, App.Table(6));
-                    Select(form, "<default>");
-                    Select(form, file);
-                    Assert.Equal("Wrong table version, device=5, file=6", WriteCalibration(form));
-                    File.Delete(file);
-                }
-                finally
-                {
-                    App.Close(form);
-                }
-            }
+                File.WriteAllLines(file, App.Table(6));
+                Select(form, "<default>");
+                Select(form, file);
+                Assert.Equal("Wrong table version, device=5, file=6", WriteCalibration(form));
+                File.Delete(file);
+            }, 3400, 5);
         }
 
         [Fact]
@@ -178,25 +154,17 @@ namespace Tests
             string file = Path.GetTempFileName() + ".kcr";
             Assert.True(kcr.SaveToFile(file, header));
 
-            using (var device = new Device(3425, 5))
+            App.WithDevice(new[] { "-show", "calibration" }, (form, device) =>
             {
-                Form1 form = App.Start("-com", device.Com.ToString(), "-show", "calibration");
-                try
-                {
-                    App.Get<ToolStripMenuItem>(form, "logUpdateToolStripMenuItem").Checked = true;
-                    Select(form, file);
-                    Assert.Contains("Calib        : 'Crypted'", App.Get<RichTextBox>(form, "rtbCalibration").Text);
-                    App.Get<Button>(form, "btnWriteCalibration").PerformClick();
-                    var status = App.Get<Label>(form, "lbFlashUpdateStatus");
-                    Assert.True(App.Pump(() => status.Text == "Application started", 30000), App.Log(form));
-                    Assert.Contains(" F2 32 1E 00 00 00 00 03 ", App.Log(form));
-                }
-                finally
-                {
-                    App.Close(form);
-                    File.Delete(file);
-                }
-            }
+                App.Get<ToolStripMenuItem>(form, "logUpdateToolStripMenuItem").Checked = true;
+                Select(form, file);
+                Assert.Contains("Calib        : 'Crypted'", App.Get<RichTextBox>(form, "rtbCalibration").Text);
+                App.Get<Button>(form, "btnWriteCalibration").PerformClick();
+                var status = App.Get<Label>(form, "lbFlashUpdateStatus");
+                Assert.True(App.Pump(() => status.Text == "Application started", 30000), App.Log(form));
+                Assert.Contains(" F2 32 1E 00 00 00 00 03 ", App.Log(form));
+            }, 3425, 5);
+            File.Delete(file);
         }
     }
 }
