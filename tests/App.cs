@@ -78,7 +78,9 @@ namespace Tests
 
         public static void Close(Form1 form)
         {
+            // a flash left running by a failed test must not resend into the next one
             Form1.host.flashUpdate.isRunning = Form1.host.calibration.isRunning = false;
+            typeof(CommBrake.FlashUpdate).GetField("isTimeoutActive", Any).SetValue(Form1.host.flashUpdate, false);
             Form1.host.ClosePort();
             form.Close();
             form.Dispose();

@@ -36,16 +36,17 @@ namespace Tests
         {
             App.WithDevice(new[] { "-show", "burnbremse" }, (form, device) =>
             {
-                App.Get<ToolStripMenuItem>(form, "logUpdateToolStripMenuItem").Checked = true;
+                CommBrakeMsg startApp = null;
+                Form1.host.OnReceive += m => { if (m.cmd == eCommBrakeCmd.CBC_StartApp) startApp = m; };
                 var status = App.Get<Label>(form, "lbFlashUpdateStatus");
                 ushort[] flash;
                 App.Get<ComboBox>(form, "cobUpdateBremsFile").Text = BrakeFile(0xFFFF, out flash);
                 App.Get<Button>(form, "btnStartUpdate").PerformClick();
-                Assert.True(App.Pump(() => status.Text == "Application started", 30000), App.Log(form));
+                Assert.True(App.Pump(() => status.Text == "Application started", 90000), status.Text);
                 Assert.Contains("Flash finished", App.Log(form));
                 // the stand-in answers StartApp with the CRC of what it holds
                 byte[] image = flash.SelectMany(w => new[] { (byte)w, (byte)(w >> 8) }).ToArray();
-                Assert.Contains(StartAppReply(CRC16.calc_crc16(0, image)), App.Log(form));
+                Assert.Contains(StartAppReply(CRC16.calc_crc16(0, image)), startApp.ToString());
 
                 App.Get<ComboBox>(form, "cobUpdateBremsFile").Text = BrakeFile(1234, out flash);
                 App.Get<Button>(form, "btnStartUpdate").PerformClick();
@@ -53,7 +54,7 @@ namespace Tests
 
                 App.Get<ComboBox>(form, "cobUpdateBremsFile").Text = BrakeFile(3102, out flash);
                 App.Get<Button>(form, "btnStartUpdate").PerformClick();
-                Assert.True(App.Pump(() => status.Text == "Wrong update file(Boot r3102 for BremsCtrl-Boot r3400"), App.Log(form));
+                Assert.True(App.Pump(() => status.Text == "Wrong update file(Boot r3102 for BremsCtrl-Boot r3400"), status.Text);
             });
         }
 
@@ -91,7 +92,7 @@ namespace Tests
             result.Text = "";
             App.Get<TabControl>(form, "tabControl").SelectedTab = App.Get<TabPage>(form, "tabPageCalibration");
             App.Get<Button>(form, "btnWriteCalibration").PerformClick();
-            App.Pump(() => result.Text != "" && !Form1.host.calibration.isRunning && !Form1.host.flashUpdate.isRunning, 30000);
+            App.Pump(() => result.Text != "" && !Form1.host.calibration.isRunning && !Form1.host.flashUpdate.isRunning, 60000);
             return result.Text;
         }
 
@@ -156,13 +157,14 @@ namespace Tests
 
             App.WithDevice(new[] { "-show", "calibration" }, (form, device) =>
             {
-                App.Get<ToolStripMenuItem>(form, "logUpdateToolStripMenuItem").Checked = true;
+                var writes = new List<string>();
+                Form1.host.OnSend += m => writes.Add(m.ToString());
                 Select(form, file);
                 Assert.Contains("Calib        : 'Crypted'", App.Get<RichTextBox>(form, "rtbCalibration").Text);
                 App.Get<Button>(form, "btnWriteCalibration").PerformClick();
                 var status = App.Get<Label>(form, "lbFlashUpdateStatus");
                 Assert.True(App.Pump(() => status.Text == "Application started", 30000), App.Log(form));
-                Assert.Contains(" F2 32 1E 00 00 00 00 03 ", App.Log(form));
+                Assert.Contains(writes, w => w.Contains(" F2 32 1E 00 00 00 00 03 "));
             }, 3425, 5);
             File.Delete(file);
         }

@@ -50,23 +50,30 @@ namespace Tests
                 program.Start();
                 Form form = null;
                 Assert.True(App.Pump(() => (form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Assembly == updater)) != null));
-                Func<string, Control> control = name => (Control)OnUiThread(form, () => App.Get<Control>(form, name));
-                Func<Control, string> text = c => (string)OnUiThread(form, () => c.Text);
+                try
+                {
+                    Func<string, Control> control = name => (Control)OnUiThread(form, () => App.Get<Control>(form, name));
+                    Func<Control, string> text = c => (string)OnUiThread(form, () => c.Text);
 
-                Assert.StartsWith("Plattform2011 Updater", text(form));
-                var pages = (TabControl)control("tabControl");
-                Assert.Equal("tabPageUpdate", OnUiThread(form, () => string.Join(",", pages.TabPages.Cast<TabPage>().Select(p => p.Name))));
-                var file = control("cobUpdateDisplayFile");
-                Assert.Equal("Plattform2011Test", text(file));
-                Assert.False((bool)OnUiThread(form, () => file.Enabled || control("panelUpdateBremse").Visible));
+                    Assert.StartsWith("Plattform2011 Updater", text(form));
+                    var pages = (TabControl)control("tabControl");
+                    // once the window has loaded, only the update tab is left
+                    Assert.True(App.Pump(() => (string)OnUiThread(form, () => string.Join(",", pages.TabPages.Cast<TabPage>().Select(p => p.Name))) == "tabPageUpdate"));
+                    var file = control("cobUpdateDisplayFile");
+                    Assert.Equal("Plattform2011Test", text(file));
+                    Assert.False((bool)OnUiThread(form, () => file.Enabled || control("panelUpdateBremse").Visible));
 
-                OnUiThread(form, () => { ((Button)control("btnUpdateDisplay")).PerformClick(); return null; });
-                var status = control("lbFlashUpdateStatus");
-                var log = control("rtbLog");
-                Assert.True(App.Pump(() => text(status) == "Application started" && text(log).Contains("Close COM" + device.Com), 120000), text(log));
-                Assert.False(CommBrake.CommBrakeMsg.serialPort.IsOpen);
-                OnUiThread(form, () => { form.Close(); return null; });
-                Assert.True(program.Join(10000));
+                    OnUiThread(form, () => { ((Button)control("btnUpdateDisplay")).PerformClick(); return null; });
+                    var status = control("lbFlashUpdateStatus");
+                    var log = control("rtbLog");
+                    Assert.True(App.Pump(() => text(status) == "Application started" && text(log).Contains("Close COM" + device.Com), 120000), text(log));
+                    Assert.False(CommBrake.CommBrakeMsg.serialPort.IsOpen);
+                }
+                finally
+                {
+                    OnUiThread(form, () => { form.Close(); return null; });
+                    Assert.True(program.Join(10000));
+                }
             }
             Directory.Delete(copy, true);
         }
