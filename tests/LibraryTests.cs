@@ -97,7 +97,7 @@ namespace Tests
         public void MotorolaS19LoadsWordsAndSavesWithHeader()
         {
             string file = Path.GetTempFileName();
-            File.WriteAllLines(file, new[] { "S00600004844521B", "S1051FEA1E0CC7", "S107060034127856DE" });
+            File.WriteAllLines(file, new[] { "S00600004844521B", "S1051FEA1E0CC7", "S107060034127856DE", "S9030000FC", "" });
             var loader = new HexLoader(eFileType.MotorolaS19, 2, 0xffff);
             Assert.True(loader.Load(file), loader.lastError);
             Assert.Equal(3102, loader.memory.ReadValue16(0x1FEA, true));

@@ -11,7 +11,7 @@ namespace CommBrake
         public int addr;
         public eRecordType record_type;
         public int len;
-        public byte[] data;
+        public byte[] data = new byte[0];
         int segmentAddr = 0;
 
         public UInt16 data16(int idx)
