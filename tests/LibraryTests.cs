@@ -40,6 +40,8 @@ namespace Tests
             host.OnError += onError;
             try
             {
+                // a fresh receiver: the shared one may hold a frame cut off by an earlier test
+                CommBrakeProtocol.protocollReceiver = new CommBrakeProtocollReceiver();
                 CommBrakeMsg.globalPacketNr = 7;
                 var msg = new CommBrakeMsg(eCommBrakeCmd.CBC_Versions, "02 03 10 41");
                 Assert.Contains("<DLE>", msg.RawMsgString() + new CommBrakeMsg(eCommBrakeCmd.CBC_Versions, "02").RawMsgString());
