@@ -37,6 +37,8 @@ namespace Tests
             Program.updateFileDisplay = Program.updateFileBremse = Program.updateFileCalibration = "";
             Program.resourceFile = null;
             Call(typeof(Program), "ParseArgs", new object[] { args });
+            // as at a program start: no frame left over from an earlier test
+            CommBrake.CommBrakeProtocol.protocollReceiver = new CommBrake.CommBrakeProtocollReceiver();
             var form = new Form1();
             form.Show();
             Application.DoEvents();

@@ -63,7 +63,7 @@ namespace Tests
                     Assert.Equal("Plattform2011Test", text(file));
                     Assert.False((bool)OnUiThread(form, () => file.Enabled || control("panelUpdateBremse").Visible));
 
-                    OnUiThread(form, () => { ((Button)control("btnUpdateDisplay")).PerformClick(); return null; });
+                    OnUiThread(form, () => App.Call(form, "btnUpdateDisplay_Click", control("btnUpdateDisplay"), EventArgs.Empty));
                     var status = control("lbFlashUpdateStatus");
                     var log = control("rtbLog");
                     Assert.True(App.Pump(() => text(status) == "Application started" && text(log).Contains("Close COM" + device.Com), 120000), text(log));
