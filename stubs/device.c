@@ -53,7 +53,7 @@ static enum area erased_area = AREA_NONE;
 static int brake_power;
 static double temperature = 25.0, temperature_time;
 static uint16_t setup_words[4];
-static int brake_level, free_brake;
+static int brake_level;
 static int rower_sample, rower_strokes;
 
 static uint16_t crc16(uint16_t crc, const uint8_t *bytes, int count)
@@ -275,10 +275,8 @@ static void handle_request(int packet_nr, int cmd, const uint8_t *data, int leng
         break;
     }
     case 0x05: /* SetBrakeLevel, the rower control line -> StatusRower */
-        if (length >= 4) {
+        if (length >= 4)
             brake_level = data[1];
-            free_brake = data[2] << 8 | data[3];
-        }
         rower_status(packet_nr);
         break;
     case 0x08: {

@@ -26,8 +26,10 @@ namespace Tests
             return name;
         }
 
-        static string StartAppReply(ushort crc)
+        /// <summary>The StartApp reply of a stand-in that holds this image: its CRC twice.</summary>
+        static string StartAppReply(byte[] image)
         {
+            ushort crc = CRC16.calc_crc16(0, image);
             return string.Format(" F3 04 {0:X2} {1:X2} {0:X2} {1:X2} ", crc >> 8, crc & 0xff);
         }
 
@@ -46,7 +48,7 @@ namespace Tests
                 Assert.Contains("Flash finished", App.Log(form));
                 // the stand-in answers StartApp with the CRC of what it holds
                 byte[] image = flash.SelectMany(w => new[] { (byte)w, (byte)(w >> 8) }).ToArray();
-                Assert.Contains(StartAppReply(CRC16.calc_crc16(0, image)), startApp.ToString());
+                Assert.Contains(StartAppReply(image), startApp.ToString());
 
                 App.Get<ComboBox>(form, "cobUpdateBremsFile").Text = BrakeFile(1234, out flash);
                 App.Get<Button>(form, "btnStartUpdate").PerformClick();
@@ -74,7 +76,7 @@ namespace Tests
                 byte[] image = Enumerable.Repeat((byte)0xFF, 0x78000).ToArray();
                 new byte[] { 1, 2, 3, 4 }.CopyTo(image, 0);
                 new byte[] { 0xAA, 0x55 }.CopyTo(image, 0x7FFFE - 0x8000);
-                Assert.Contains(StartAppReply(CRC16.calc_crc16(0, image)), startApp.ToString());
+                Assert.Contains(StartAppReply(image), startApp.ToString());
             });
         }
 
