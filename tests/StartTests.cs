@@ -84,7 +84,8 @@ namespace Tests
                 string error = process.StandardError.ReadToEnd();
                 Assert.True(process.WaitForExit(30000));
                 Assert.Equal(4, process.ExitCode);
-                Assert.StartsWith("ERROR: at option", error);
+                // Mono may first print its own X locale warning on the same stream
+                Assert.Contains(error.Split('\n'), line => line.StartsWith("ERROR: at option"));
             }
         }
 
