@@ -143,9 +143,10 @@ namespace Tests
                 Assert.Empty(host.calibration.TextToCalibrationData(App.Table(5).Take(10).ToArray()));
                 Assert.Contains("Not enough data expected 177 entrys, found: 34", infos.Last().text);
                 Assert.Empty(host.calibration.TextToCalibrationData(App.Table(5, lastValue: 70000)));
-                Assert.Contains(infos, i => i.text == "Err near line 153: Value too large, only 0-65535 is allowed");
+                // a wrong line is reported by its own error alone, with no count message after it
+                Assert.Equal("Err near line 153: Value too large, only 0-65535 is allowed", infos.Last().text);
                 Assert.Empty(host.calibration.TextToCalibrationData(App.Table(5, name: "\"A name that is too long\"")));
-                Assert.Contains(infos, i => i.text == "Err near line 1: String too long, max length=14");
+                Assert.Equal("Err near line 1: String too long, max length=14", infos.Last().text);
                 Assert.True(infos.All(i => i.isError && i.sourceCalib));
             }
             finally

@@ -540,7 +540,7 @@ namespace CommBrake
           errorText = string.Format("Err near line {0}: {1}", lineNo, errorText);
           errorStop(errorText);
           dataBytes.Clear();
-          break;
+          return dataBytes;
         }
       }//foreach (string tLine in lines)
       
