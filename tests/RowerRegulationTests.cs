@@ -36,6 +36,7 @@ namespace Tests
                 Assert.Equal(-1, rows.Last().strokeNumber);
                 // a whole stroke: its sample 32, the shape, with the PWM and RPM samples of graph choice 3
                 DataSetStroke.tStrokeRow row = rows[1];
+                int strokePulses = row.pulseCount;
                 Assert.Equal(157, row.PAvg);
                 Assert.Equal(7, row.BrakeLevel);
                 Assert.StartsWith("32, 4124, 8210, 180, 4134, 8195, 104", row.pulseText);
@@ -82,6 +83,16 @@ namespace Tests
                 // a setup change goes out again
                 App.Get<CheckBox>(form, "cbxRowerFreewheel").Checked = true;
                 Assert.True(App.Pump(() => App.Log(form).Contains(" 19 08 80 03 00 00 00 00 00 00 ")), App.Log(form));
+
+                // recording while the filter hides every row: Stop works and each stroke keeps its own samples
+                filter.Text = "PAvg = 999";
+                start.PerformClick();
+                Assert.True(App.Pump(() => strokes.tStroke.Count >= 4, 20000), App.Log(form));
+                start.PerformClick();
+                Assert.Equal("Start", start.Text);
+                filter.Text = "";
+                var hidden = strokes.tStroke.AsEnumerable().Cast<DataSetStroke.tStrokeRow>().ToList();
+                Assert.All(hidden.Skip(1).Take(hidden.Count - 2), r => Assert.Equal(strokePulses, r.pulseCount));
             });
         }
 

@@ -612,7 +612,8 @@ namespace DevelopTest
             bool setFocusCell = false;
             Point cell = dgvRower.CurrentCellAddress;
             // The grid keeps following new rows only when the user was already on the last row.
-            // This check runs before the row is added.
+            // This check runs before the row is added. With no row shown (a filter hides them all)
+            // there is no row to move to.
             if (cell.Y == dgvRower.Rows.Count - 1)
                 setFocusCell = true;
 
@@ -634,7 +635,7 @@ namespace DevelopTest
             row.pulseText = strRes;
             dataSetStroke1.tStroke.AddtStrokeRow(row);
 
-            if (setFocusCell)
+            if (setFocusCell && dgvRower.Rows.Count > 0)
                 dgvRower.CurrentCell = dgvRower.Rows[dgvRower.Rows.Count - 1].Cells[0];
 
             // Clearing happens after pulseCount and pulseText are captured, so each row describes
