@@ -12,6 +12,7 @@ make -s -C "$stubs"
 dotnet build -v q -nologo "$top/DevelopTest.sln" >/dev/null
 bin="$top/src/DevelopTest/bin/Debug/net48"
 cp "$stubs/CommBrake.dll.config" "$bin/"
+cp "$stubs/CommBrake.dll.config" "$bin/DevelopTest.exe.config"
 "$stubs/device" "$com" "${DEVICE_BOOT:-3400}" "${DEVICE_TABLE:-5}" &
 device=$!
 trap 'kill $device 2>/dev/null' EXIT
