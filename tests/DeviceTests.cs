@@ -101,6 +101,18 @@ namespace Tests
                     App.Log(form).Substring(App.Log(form).LastIndexOf("CBC_SaveImax")).Contains("31 02 09 C4")), App.Log(form));
                 Assert.Equal(250m, imax.Value);
 
+                // once the page is entered, moves between its controls read nothing again: a typed Imax stays and Test sends it
+                Assert.True(App.Pump(() => App.Log(form).Substring(App.Log(form).LastIndexOf("CBC_SaveImax")).Contains(" 35 02 03 E8 ")), App.Log(form));
+                int logged = App.Log(form).Length;
+                imax.Focus();
+                imax.Value = 123.4m;
+                var test = App.Get<Button>(form, "btnServiceTestImax");
+                test.Focus();
+                App.Pump(() => false, 1000);
+                test.PerformClick();
+                Assert.True(App.Pump(() => App.Log(form).Substring(logged).Contains(" 30 06 04 D2 ")), App.Log(form).Substring(logged));
+                Assert.DoesNotContain("CBC_TransparentModeEnable", App.Log(form).Substring(logged));
+
                 serial.Text = "12345678";
                 App.Get<Button>(form, "btnServiceSaveSerial").PerformClick();
                 Assert.True(App.Pump(() => serial.Text == "12345678" && !serial.Enabled), App.Log(form));

@@ -870,9 +870,20 @@ namespace DevelopTest
             }
         }
 
+        // Mono raises the page's Enter again at every focus move inside it. As on Windows, the
+        // refresh runs only when the page is entered; its Leave ends that.
+        bool serviceEntered;
+
         private void tabPageService_Enter(object sender, EventArgs e)
         {
-            btnServiceRefresh_Click(null, null);
+            if (!serviceEntered)
+                btnServiceRefresh_Click(null, null);
+            serviceEntered = true;
+        }
+
+        private void tabPageService_Leave(object sender, EventArgs e)
+        {
+            serviceEntered = false;
         }
 
         private void BrakelevelFreeChanged(object sender, EventArgs e)

@@ -973,6 +973,7 @@ namespace DevelopTest
             this.tabPageService.Text = "Service";
             this.tabPageService.UseVisualStyleBackColor = true;
             this.tabPageService.Enter += new System.EventHandler(this.tabPageService_Enter);
+            this.tabPageService.Leave += new System.EventHandler(this.tabPageService_Leave);
             // 
             // label8
             // 
