@@ -612,8 +612,7 @@ namespace DevelopTest
             bool setFocusCell = false;
             Point cell = dgvRower.CurrentCellAddress;
             // The grid keeps following new rows only when the user was already on the last row.
-            // This check runs before the row is added. With no row shown (a filter hides them all)
-            // there is no row to move to.
+            // This check runs before the row is added.
             if (cell.Y == dgvRower.Rows.Count - 1)
                 setFocusCell = true;
 
@@ -635,6 +634,7 @@ namespace DevelopTest
             row.pulseText = strRes;
             dataSetStroke1.tStroke.AddtStrokeRow(row);
 
+            // With every row hidden by the filter there is no row to move to.
             if (setFocusCell && dgvRower.Rows.Count > 0)
                 dgvRower.CurrentCell = dgvRower.Rows[dgvRower.Rows.Count - 1].Cells[0];
 
