@@ -62,6 +62,18 @@ namespace Tests
                 CommBrakeProtocol.protocollReceiver.LoopSend(Frame(9, 0x39, new byte[] { 1, 2 }, lengthDelta: 1));
                 Assert.Contains(errors, e => e.StartsWith("wrong packet len"));
                 Assert.Equal(2, received.Count);
+
+                // 200 data bytes need the second length byte
+                var data = Enumerable.Range(0, 200).Select(i => (byte)i).ToArray();
+                CommBrakeProtocol.protocollReceiver.LoopSend(new CommBrakeMsg(eCommBrakeCmd.CBC_Versions, BitConverter.ToString(data).Replace('-', ' ')));
+                Assert.Equal(3, received.Count);
+                Assert.Equal(data, received[2].data.ToArray());
+
+                var bcd = new CommBrakeMsg(eCommBrakeCmd.CBC_Versions);
+                bcd.AddBCD8(25);
+                bcd.AddBCD16(1234);
+                bcd.AddBCD32(12345678);
+                Assert.Equal(new byte[] { 0x25, 0x12, 0x34, 0x12, 0x34, 0x56, 0x78 }, bcd.byteList.GetRange(4, 7).ToArray());
             }
             finally
             {

@@ -101,8 +101,13 @@ namespace CommBrake {
             }
         }
 
-        public byte dataLength {
+        /// <summary>
+        /// A length byte with bit 7 set is followed by a second one, as FinishMessage writes it.
+        /// </summary>
+        public int dataLength {
             get {
+                if (byteList.Count >= 5 && byteList[3] >= 128)
+                    return (byteList[3] & 0x7F) + (byteList[4] + 1) * 128;
                 if (byteList.Count >= 4)
                     return byteList[3];
                 else
@@ -114,7 +119,7 @@ namespace CommBrake {
             get {
                 ByteList rt = new ByteList();
                 // Throws if the list holds fewer bytes than dataLength claims.
-                rt.AddRange(byteList.GetRange(4, (int)dataLength));
+                rt.AddRange(byteList.GetRange(byteList[3] < 128 ? 4 : 5, dataLength));
                 return rt;
             }
         }
@@ -430,35 +435,34 @@ namespace CommBrake {
         }
 
         /// <summary>
-        /// Each byte of the low 16 bits goes through int2bcd, high byte first.
+        /// Each pair of the four low decimal digits goes through int2bcd, high pair first.
         /// </summary>
         public void AddBCD16(int value) {
-            UInt16 bcd = (UInt16)value;
+            UInt16 bcd = (UInt16)(value % 10000);
             for (int n = 0; n < 2; n++) {
-                byte part = (byte)(bcd >> 8);
-                bcd <<= 8;
+                byte part = (byte)(bcd / 100);
+                bcd = (UInt16)(bcd % 100 * 100);
                 byte cbc = int2bcd(part);
                 AddByte(cbc);
             }
         }
 
         public void AddBCD32(int value) {
-            UInt32 bcd = (UInt32)value;
+            UInt32 bcd = (UInt32)value % 100000000;
             for (int n = 0; n < 4; n++) {
-                byte part = (byte)(bcd >> 24);
-                bcd <<= 8;
+                byte part = (byte)(bcd / 1000000);
+                bcd = bcd % 1000000 * 100;
                 byte cbc = int2bcd(part);
                 AddByte(cbc);
             }
         }
 
         /// <summary>
-        /// Treats the low byte as two nibbles and returns 10 times the high nibble plus the low
-        /// nibble. For example, 0x25 gives 25.
+        /// Packs the two low decimal digits into two nibbles. For example, 25 gives 0x25.
         /// </summary>
         public byte int2bcd(int value) {
-            byte res = (byte)(value & 0x0F);
-            res += (byte)(10 * (value >> 4 & 0x0F));
+            byte res = (byte)(value % 10);
+            res += (byte)(value / 10 % 10 << 4);
             return res;
         }
 
@@ -561,8 +565,8 @@ namespace CommBrake {
                     }
 
                     // A valid frame has 7 bytes besides the data: STX, number, command, length,
-                    // two CRC bytes and ETX. This check compares only the single length byte.
-                    if (msg.dataLength != msg.byteList.Count - 7) {
+                    // two CRC bytes and ETX, and one more for a second length byte.
+                    if (msg.dataLength != msg.byteList.Count - (msg.byteList[3] < 128 ? 7 : 8)) {
                         _host.fireError(String.Format("wrong packet len, received {0} expected {1}, msg='{2}'",
                                         msg.dataLength, msg.byteList.Count, CommBrakeMsg.rawString(rawList)));
                         clearMsg();
