@@ -104,6 +104,16 @@ namespace Tests
             var bad = new HexLoader(eFileType.IntelHex, 1, 0xffff);
             Assert.False(bad.Load(file));
             Assert.Equal("Line 2 checksum wrong", bad.lastError);
+
+            // a run from an odd address across 0x10000
+            var across = new HexLoader(eFileType.IntelHex, 1, 0xffff);
+            for (int addr = 0xFFF5; addr < 0x10015; addr++)
+                across.SetRam(addr, (byte)addr);
+            Assert.True(across.SaveToFile(file, new List<byte>()), across.lastError);
+            back = new HexLoader(eFileType.IntelHex, 1, 0xffff);
+            Assert.True(back.Load(file), back.lastError);
+            for (int addr = 0xFFF5; addr < 0x10015; addr++)
+                Assert.Equal((byte)addr, back.Ram(addr));
             File.Delete(file);
         }
 
@@ -129,6 +139,17 @@ namespace Tests
             Assert.False(back.Load(file));
             Assert.Equal("Line 1 checksum wrong", back.lastError);
             File.Delete(file);
+
+            var line = new HexLine(0x1234, eRecordType.S1_Data_Sequence, new List<byte> { 1 });
+            Assert.Equal(line.ToString(), line.ToString());
+
+            // a moved block is a copy, also when it overlaps a higher destination
+            var memory = new Memory();
+            for (int i = 0; i < 4; i++)
+                memory[i].value = (ushort)(i + 1);
+            memory.Move(0, 2, 4);
+            memory[2].value = 9;
+            Assert.Equal(new ushort[] { 1, 2, 9, 2, 3, 4 }, Enumerable.Range(0, 6).Select(i => memory[i].value));
         }
 
         [Fact]

@@ -260,9 +260,9 @@ namespace CommBrake
                         }
                 } // switch
             } // try
-            catch
+            catch (Exception ex)
             {
-
+                lastError = ex.Message;
             }
         }
 
@@ -274,6 +274,10 @@ namespace CommBrake
             if(addr >= 0x10000 && record_type == eRecordType.S1_Data_Sequence)
             {
                 record_type = eRecordType.S2_Data_Sequence;
+            }
+            if (addr >= 0x1000000 && record_type == eRecordType.S2_Data_Sequence)
+            {
+                record_type = eRecordType.S3_Data_Sequence;
             }
 
         }
@@ -329,8 +333,7 @@ namespace CommBrake
             string line = String.Format("S{0:X1}{1:X2}{2:X"+(addrLen*2).ToString()+"}", stype, length, addr);
             while (addrLen-- > 0)
             {
-                checksum += (byte)addr;
-                addr >>= 8;
+                checksum += (byte)(addr >> (8 * addrLen));
             }
 
             for (int i = 0; i < data.Length; i++)

@@ -124,7 +124,8 @@ namespace CommBrake
                                     byteList.Add((byte)(val >> 8));
                                 }
                             }
-                            if ((byteList.Count == MAX_BYTES_PER_LINE) || (!used) || (address == memory.Length - 1))
+                            // A line also ends at the last address of a 64K segment.
+                            if ((byteList.Count == MAX_BYTES_PER_LINE) || (!used) || (address == memory.Length - 1) || ((address & 0xFFFF) == 0xFFFF))
                             {
                                 HexLine line = new HexLine(addrStart, eRecordType.Data, byteList);
                                 writer.WriteLine(line.ToString());

@@ -83,12 +83,19 @@ namespace CommBrake
             MemoryEntry.FillWord = FillWord;
         }
 
+        /// <summary>
+        /// Copies the entries of the whole block first, so an overlapping destination gets the
+        /// block unchanged and no address shares its entry with another.
+        /// </summary>
         internal void Move(int src, int dest, int size)
         {
-            while(size-- > 0)
+            MemoryEntry[] block = new MemoryEntry[size];
+            for (int i = 0; i < size; i++)
             {
-                m_memory[dest++] = m_memory[src++];
+                block[i] = new MemoryEntry();
+                if (m_memory[src + i].used) block[i].value = m_memory[src + i].value;
             }
+            block.CopyTo(m_memory, dest);
         }
 
         public bool isUsed(int address)
