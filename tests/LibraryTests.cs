@@ -201,6 +201,13 @@ namespace Tests
             Assert.Equal(plain, decrypted.GetRange(0, 418));
             ByteList wrongKey = host.calibration.CryptCalibData2(crypted, new uint[] { 1, 2, 3, 4 }, eEndian.Big);
             Assert.NotEqual(plain, wrongKey.GetRange(0, 418));
+
+            // one entry decrypts what it encrypted
+            var entry = new RENBEBEX.Cryptography.tsXteaCBCEntry { key = key, size = 16 };
+            var memory = new Memory(0, plain, eEndian.Big);
+            entry.EncryptRange(memory);
+            entry.DecryptRange(memory);
+            Assert.Equal(plain.GetRange(0, 32), memory.GetBytelist(0, 16));
         }
     }
 }

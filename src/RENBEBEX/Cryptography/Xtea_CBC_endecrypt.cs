@@ -23,7 +23,7 @@ namespace RENBEBEX.Cryptography
         public override void EncryptRange(Memory memory)
         {
             UInt32[] v = new UInt32[2];
-            UInt32[] v0 = initvector;
+            UInt32[] v0 = (UInt32[])initvector.Clone();
             bool bigEndian = memory.endianType == eEndian.Big;
 
             for (int i = (int)startAddr; i < startAddr + size; i += 8 / memory.WordSize)
@@ -42,7 +42,7 @@ namespace RENBEBEX.Cryptography
         {
             UInt32[] v = new UInt32[2];
             UInt32[] oldv = new UInt32[2];
-            UInt32[] v0 = initvector;
+            UInt32[] v0 = (UInt32[])initvector.Clone();
             bool bigEndian = memory.endianType == eEndian.Big;
             for (int i = (int)startAddr; i < startAddr + size; i += 8 / memory.WordSize)
             {
