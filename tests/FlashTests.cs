@@ -69,6 +69,9 @@ namespace Tests
                 File.WriteAllLines(file, new[] { ":020000040000FA", ":048000000102030472", ":020000040007F3", ":02FFFE00AA5502", ":00000001FF" });
                 CommBrakeMsg startApp = null;
                 Form1.host.OnReceive += m => { if (m.cmd == eCommBrakeCmd.CBC_StartApp) startApp = m; };
+                // the update does not see the first reset's reply
+                bool lost = false;
+                Form1.host.OnReceive += m => { if (m.cmd == eCommBrakeCmd.CBC_Reset && !lost) { lost = true; throw new TimeoutException(); } };
                 App.Get<ComboBox>(form, "cobUpdateDisplayFile").Text = file;
                 App.Get<Button>(form, "btnUpdateDisplay").PerformClick();
                 var status = App.Get<Label>(form, "lbFlashUpdateStatus");

@@ -143,7 +143,7 @@ namespace CommBrake
                                 }
                                 else
                                 {
-                                    string err = "Too many errors, last error "+responseExpected;
+                                    string err = "Too many errors, last error "+errorNr;
                                     errorStop(err);
                                     break;
                                 }
@@ -282,13 +282,13 @@ namespace CommBrake
             {
                 string err = string.Format("Failed: Too much msg retries at message {0}", currentMsg.cmd);
                 isRunning = false;
-                _host.fireFlashUpdateError(err, totalWritten, isRunning, isFromCalib: true);
+                _host.fireFlashUpdateError(err, totalWritten, isRunning, isFromCalib: isCalibration);
             }
             else
             {
                 string err = "Failed: Too much errors";
                 isRunning = false;
-                _host.fireFlashUpdateError(err, totalWritten, isRunning, isFromCalib: true);
+                _host.fireFlashUpdateError(err, totalWritten, isRunning, isFromCalib: isCalibration);
             }
         }
 
@@ -378,10 +378,11 @@ namespace CommBrake
             }
             catch (Exception ex)
             {
-                string str = ex.Message;
+                errorStop(ex.Message);
             }
-            // Any exception ends the display update as if all data were written.
-            return false;
+            // Any exception stops the display update with its message. The update has not
+            // finished, so true keeps the caller from queuing StartApp.
+            return true;
         }
 
         #region API (COM)
@@ -521,14 +522,13 @@ namespace CommBrake
             this.totalWritten = 0;
             this.memoryImage = memoryImage;
 
+            // Both paths resend a message whose reply does not come in time.
+            timeoutTimer.Enabled = true;
             if (isBremsCtrl)
             {
                 // Transparent mode is sent without awaiting a reply; the unlock command is the
                 // first one whose response is tracked.
                 msgTransparentModeEnable.Send();
-                // For the display path the timer is not enabled here, so the display sequence gets
-                // no timeouts or resends unless it is already running.
-                timeoutTimer.Enabled = true;
                 SecureSend(msgEnableSecretFunctions, eCommBrakeCmd.CBC_SecretFunctionsStatus);
             }
             else
@@ -539,8 +539,9 @@ namespace CommBrake
                 SecureSend(next, next.cmd);
             }
 
-            // Approximate block count for progress, e.g. (0x1E00-0x700)/24 = 245.
-            return (stopAddr - startAddr) / WORDS_PER_PACKET;
+            // Approximate block count for progress, e.g. (0x1E00-0x700)/24 = 245; display blocks
+            // are DisplayBlockSize long.
+            return (stopAddr - startAddr) / (isDisplay ? DisplayBlockSize : WORDS_PER_PACKET);
         }
 
         #endregion
