@@ -22,6 +22,9 @@ namespace Tests
                 Assert.Equal("COM" + device.Com, saved);
                 App.Get<Button>(form, "btnClosePort").PerformClick();
                 Assert.False(CommBrakeMsg.serialPort.IsOpen);
+                Assert.Equal("OK", Form1.host.InitPort("COM" + device.Com));
+                Form1.host.Dispose();
+                Assert.False(CommBrakeMsg.serialPort.IsOpen);
             });
         }
 

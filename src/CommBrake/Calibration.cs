@@ -197,7 +197,7 @@ namespace CommBrake
 
         case eCommBrakeCmd.CBC_Versions:
           // 0: Bootloader-Versionsumer, ...
-          if (commBrakeMsg.dataLength >= 5)
+          if (commBrakeMsg.dataLength >= 10)
           {
             // The bootloader revision is kept for the later InfoValues check, which relies on this
             // reply arriving first.

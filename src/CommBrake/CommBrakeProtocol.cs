@@ -110,6 +110,12 @@ namespace CommBrake
                 }
                 catch
                 { }
+                // The port and the hidden form go with the component.
+                if (disposing)
+                {
+                    ClosePort();
+                    SyncForm.Dispose();
+                }
                 base.Dispose(disposing);
             }
             catch (Exception ex)
@@ -328,8 +334,7 @@ namespace CommBrake
 
         /// <summary>
         /// Runs on a SerialPort worker thread. At most 1000 bytes are taken per event and the rest
-        /// stay buffered for the next event. If the read fails, rcvLen keeps the BytesToRead count,
-        /// so the loop feeds bytes from the zeroed buffer.
+        /// stay buffered for the next event. If the read fails, no byte is fed.
         /// </summary>
         private void serialPort_DataReceived(object sender, SerialDataReceivedEventArgs e)
         {
@@ -345,6 +350,7 @@ namespace CommBrake
             }
             catch (Exception ex)
             {
+                rcvLen = 0;
                 DebugOutput("serialPort_DataReceived", ex);
             }
             for (int rcvPos = 0; rcvPos < rcvLen; rcvPos++)
