@@ -135,6 +135,10 @@ namespace Tests
             Assert.Equal(-50 + 10, pid.Calculate(45, 40));
             pid.Reset();
             Assert.Equal(-50, pid.Calculate(45, 40));
+            // the D part follows the change of the error
+            pid.Config_High(0, 0, 3);
+            Assert.Equal(0, pid.Calculate(45, 40));
+            Assert.Equal(-15, pid.Calculate(50, 40));
 
             Form1 form = App.Start("-show", "debug");
             try

@@ -55,15 +55,21 @@ namespace DevelopCommBrake
         /// </summary>
         public void Reset()
         {
-            // Only the integral sum is cleared. The selected gain set and the configured gains
-            // stay as they are.
+            // The integral sum and the last error are cleared. The selected gain set and the
+            // configured gains stay as they are.
             I_sum = 0;
+            E_last = 0;
         }
 
         /// <summary>
         /// Fehlermemorie
         /// </summary>
         private double I_sum;
+
+        /// <summary>
+        /// Regelfehler des letzten Aufrufs
+        /// </summary>
+        private double E_last;
         
         /// <summary>
         /// Berechnet den neuen Regelwert
@@ -91,8 +97,9 @@ namespace DevelopCommBrake
             // Example: setpoint 10 and actual 8 give E = 2. With pK 1 and iK 0.5 this adds Pwert
             // 2, and I_sum grows by 1 on this call.
             var Iwert =  pID_Konstanten.iK * E ;
-            // Dwert is dK times the current error itself, the same input as the proportional term.
-            var Dwert = pID_Konstanten.dK  * E ;
+            // Dwert is dK times the change of the error since the last call.
+            var Dwert = pID_Konstanten.dK  * (E - E_last);
+            E_last = E;
             // I_sum builds up across calls with whichever gain set is active on each call. It
             // keeps growing until Reset() is called.
             I_sum += Iwert;
