@@ -159,9 +159,14 @@ namespace Tests
                 kcr.SetRam(0x1E00 + i, (ushort)(i * 3));
             string file = Path.GetTempFileName() + ".kcr";
             Assert.True(kcr.SaveToFile(file, header));
+            string shortFile = Path.GetTempFileName() + ".kcr";
+            Assert.True(kcr.SaveToFile(shortFile, header.GetRange(0, 34)));
 
             App.WithDevice(new[] { "-show", "calibration" }, (form, device) =>
             {
+                // a comment block too short for the device name
+                Select(form, shortFile);
+                Assert.Equal("Calibration loaded\nInvalid file format", App.Get<RichTextBox>(form, "rtbCalibration").Text);
                 var writes = new List<string>();
                 Form1.host.OnSend += m => writes.Add(m.ToString());
                 Select(form, file);
@@ -172,6 +177,7 @@ namespace Tests
                 Assert.Contains(writes, w => w.Contains(" F2 32 1E 00 00 00 00 03 "));
             }, 3425, 5);
             File.Delete(file);
+            File.Delete(shortFile);
         }
     }
 }

@@ -789,11 +789,10 @@ namespace DevelopTest
                 else
                 {
                     calibCurrentFilename = filename;
-                    // The extension match is case-sensitive, so ".KCR" falls through to the plain
-                    // text branch.
-                    if (filename.EndsWith(".kcr"))
+                    // The extension match ignores case, as the browse dialog does.
+                    if (filename.ToLower().EndsWith(".kcr"))
                         LoadFile_kcr(filename);
-                    else if (filename.EndsWith(".kc0"))
+                    else if (filename.ToLower().EndsWith(".kc0"))
                         LoadFile_kc0(filename);
                     else
                     {
@@ -808,7 +807,8 @@ namespace DevelopTest
             }
             catch (Exception e)
             {
-                string tmp = e.Message;
+                this.rtbCalibration.ReadOnly = true;
+                rtbCalibration.Text = e.Message;
             }
         }
     }

@@ -30,10 +30,9 @@ namespace DevelopTest
             {
                 rtbCalibration.Text = "Calibration loaded\n";
 
-                // The comment block has to hold at least 34 bytes: version at 0, software type at
-                // 1, calibration name at 2..15 and device name from 16. GetRange(16, 20) reads up
-                // to index 35, so a block of 34 or 35 bytes passes this check and still throws.
-                if (loader.CommentData.Count >= 34)
+                // The comment block has to hold at least 36 bytes: version at 0, software type at
+                // 1, calibration name at 2..15 and device name at 16..35.
+                if (loader.CommentData.Count >= 36)
                 {
                     byte verion = loader.CommentData[0];
                     SoftwareType softType = new SoftwareType(loader.CommentData[1]);
@@ -86,7 +85,7 @@ namespace DevelopTest
             {
                 rtbCalibration.Text = "Calibration loaded\n";
 
-                if (loader.CommentData.Count >= 34)
+                if (loader.CommentData.Count >= 36)
                 {
                     byte verion = loader.CommentData[0];
                     SoftwareType softType = new SoftwareType(loader.CommentData[1]);
@@ -223,8 +222,10 @@ namespace DevelopTest
                     lbFlashUpdateStatus.Text = text;
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                OutText(ex.Message);
+                lbFlashUpdateStatus.Text = ex.Message;
             }
         }
 
@@ -740,10 +741,10 @@ namespace DevelopTest
         {
             if (e.SelectedOffset != -1)
             {
-                // Keeps values that are negative or have the top bits 12..15 clear, which drops
-                // the marker values added as 0x10000 plus a stroke number. The separator 32 passes
+                // Keeps values that are negative or have no bit from 12 up set, which drops the
+                // marker values added as 0x10000 plus a stroke number. The separator 32 passes
                 // the filter.
-                List<int> posVals = ruderGraph1.StrokeList.values.Where(x => x < 0 || (x & 0xF000)==0).ToList();
+                List<int> posVals = ruderGraph1.StrokeList.values.Where(x => x < 0 || (x & ~0x0FFF)==0).ToList();
                 IEnumerable<int> subset = posVals.Skip(e.SelectedOffset).Take(e.SelectedCount);
                 var ab = subset.ToList();
                 Console.WriteLine(subset.Count());
