@@ -14,9 +14,10 @@ namespace DevelopTest {
 
             try {
                 if (SubKeyExist(RegPath)) {
-                    RegistryKey rk = Registry.CurrentUser.OpenSubKey(RegPath);
-
-                    String retString = (string) rk.GetValue(regKey);
+                    String retString;
+                    using (RegistryKey rk = Registry.CurrentUser.OpenSubKey(RegPath)) {
+                        retString = (string) rk.GetValue(regKey);
+                    }
 
                     if (retString == null) {
                         outResult = defaultValue;
@@ -40,6 +41,7 @@ namespace DevelopTest {
             if (rk == null) 
                 return false;
 
+            rk.Close();
             return true;
         }
         
@@ -52,9 +54,9 @@ namespace DevelopTest {
             // write value if value is different
             if (existingValue != value) {
                 // CreateSubKey opens the key for writing and creates any missing parents.
-                RegistryKey rk = Registry.CurrentUser.CreateSubKey(RegPath);
-
-                rk.SetValue(regKey, value);
+                using (RegistryKey rk = Registry.CurrentUser.CreateSubKey(RegPath)) {
+                    rk.SetValue(regKey, value);
+                }
             }
         }
         
@@ -63,9 +65,9 @@ namespace DevelopTest {
                 if (SubKeyExist(RegPath + "\\" + subKey)) {
                     // The parent is opened through CreateSubKey because deleting a child needs
                     // write access. Failures are ignored.
-                    RegistryKey rk = Registry.CurrentUser.CreateSubKey(RegPath);
-
-                    rk.DeleteSubKey(subKey);
+                    using (RegistryKey rk = Registry.CurrentUser.CreateSubKey(RegPath)) {
+                        rk.DeleteSubKey(subKey);
+                    }
                 }
             } catch { // ignore 
             }

@@ -55,8 +55,6 @@ namespace DevelopTest {
             // note: items that exceed m_Capacity are stripped from the list!
             for (int i = 0; i < list.Count; i++ ) {
                 // The subkey was deleted first, so names from a longer earlier list do not remain.
-                // Every list entry is written, and the next load reads back only the first
-                // m_Capacity.
                 cSimpleRegistry.WriteValue(mruRegistryPath + "\\mruList",
                     String.Format("Item{0}", i),
                     list[i]);
@@ -73,8 +71,10 @@ namespace DevelopTest {
                 list.Remove(value);
             }
 
-            // insert at beginning
+            // insert at beginning, and drop what exceeds m_Capacity
             list.Insert(0, value);
+            if (list.Count > m_Capacity)
+                list.RemoveRange(m_Capacity, list.Count - m_Capacity);
 
             // save to registry
             SaveList();
