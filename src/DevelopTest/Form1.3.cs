@@ -857,7 +857,7 @@ namespace DevelopTest
                 {
                     // A kc0 target replaces the swapped data with data crypted by secretKey in big
                     // endian.
-                    if (saveFileDialogCalibCrypted.FileName.EndsWith(".kc0"))
+                    if (saveFileDialogCalibCrypted.FileName.ToLower().EndsWith(".kc0"))
                     {
                         cryptedData = host.calibration.CryptCalibData(bl, secretKey, eEndian.Big);
                     }
