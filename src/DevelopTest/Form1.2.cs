@@ -790,9 +790,10 @@ namespace DevelopTest
                 {
                     calibCurrentFilename = filename;
                     // The extension match ignores case, as the browse dialog does.
-                    if (filename.ToLower().EndsWith(".kcr"))
+                    string ext = Path.GetExtension(filename).ToLower();
+                    if (ext == ".kcr")
                         LoadFile_kcr(filename);
-                    else if (filename.ToLower().EndsWith(".kc0"))
+                    else if (ext == ".kc0")
                         LoadFile_kc0(filename);
                     else
                     {
