@@ -68,7 +68,7 @@ namespace CommBrake
     {
       // Subscribes to the shared protocol instance, so every received message passes through
       // OnReceive; replies are acted on only while isRunning is set.
-      CommBrakeProtocol.__this.OnAfterReceive += new delegateCommBrakeMsg(OnReceive);
+      CommBrakeProtocol.instance.OnAfterReceive += new delegateCommBrakeMsg(OnReceive);
     }
 
     //********************************************************************************/
@@ -161,7 +161,7 @@ namespace CommBrake
           // Encrypted data is placed at word address 7680 as big-endian 16-bit words; unused words
           // are filled with 0xffff.
           memory.AddRange(7680, cryptedData);
-          CommBrakeProtocol.__this.flashUpdate.StartFlashUpdateBremsCtrlCalibration(new MemoryWrapper(memory));
+          CommBrakeProtocol.instance.flashUpdate.StartFlashUpdateBremsCtrlCalibration(new MemoryWrapper(memory));
           break;
 
         case eCommBrakeCmd.CBC_StartApp:

@@ -67,13 +67,13 @@ namespace CommBrake
 
 	public delegate void delegateString(string errText);
 	public delegate void delegateOnError(string errorMsg);
-    public delegate void delegateOnStatus(ePacketError ticketResult);
+    public delegate void delegateOnStatus(ePacketError errorState);
 	public delegate void delegateCommBrakeMsg(CommBrakeMsg brakeMsg);
     /// <summary>
     /// The returned string is the serial number of the controller; crcWrong reports back whether
     /// the CRC check failed.
     /// </summary>
-    public delegate string delegateBeforeSend(CommBrakeMsg CommBrakeMsg, out bool crcWrong); // return String = serial number of CraneCtrl
+    public delegate string delegateBeforeSend(CommBrakeMsg CommBrakeMsg, out bool crcWrong);
 	public delegate void delegateFlashUpdateInfo(FlashUpdateInfo updateInfo);
 
 	/// <summary>	Values that represent Ascii characters for sending and receiving with CommBrake	</summary>

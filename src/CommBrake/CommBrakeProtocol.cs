@@ -41,7 +41,7 @@ namespace CommBrake
         /// The most recently constructed instance. FlashUpdate and CommBrakeMsg reach the host
         /// through it, so it is assigned before calibration and flashUpdate are built.
         /// </summary>
-        internal static CommBrakeProtocol __this = null;
+        internal static CommBrakeProtocol instance = null;
 
         /// <summary>
         /// The port name is only a placeholder; InitPort replaces it before opening.
@@ -56,11 +56,11 @@ namespace CommBrake
 
         public CommBrakeProtocol()
         {
-            __this = this;
+            instance = this;
             CommBrakeMsg._host = this;
             calibration = new Calibration();
-            // Must follow the __this assignment because the FlashUpdate constructor subscribes to
-            // __this.OnAfterReceive.
+            // Must follow the instance assignment because the FlashUpdate constructor subscribes to
+            // instance.OnAfterReceive.
             flashUpdate = new FlashUpdate();
             // This hidden form is used only for its InvokeRequired/Invoke to marshal error
             // callbacks onto the thread that created the component.
@@ -153,11 +153,11 @@ namespace CommBrake
         /// <summary>
         /// Re-enters itself through Invoke so fireError runs on the SyncForm thread.
         /// </summary>
-        void PayMsg_OnError(string errText)
+        void CommBrakeMsg_OnError(string errText)
         {
             if (SyncForm.InvokeRequired)
             {
-                delegateString dlg = new delegateString(PayMsg_OnError);
+                delegateString dlg = new delegateString(CommBrakeMsg_OnError);
                 SyncForm.Invoke(dlg, new object[] { errText });
             }
             else

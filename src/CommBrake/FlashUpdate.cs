@@ -63,11 +63,11 @@ namespace CommBrake
 
 		/// <summary>
 		/// Requires a CommBrakeProtocol to have been constructed first, because it dereferences
-		/// __this.
+		/// CommBrakeProtocol.instance.
 		/// </summary>
 		internal FlashUpdate()
         {
-            CommBrakeProtocol.__this.OnAfterReceive += OnAfterReceive;
+            CommBrakeProtocol.instance.OnAfterReceive += OnAfterReceive;
             RestoreSettings();
             timeoutTimer.Elapsed += timeoutTimer_Elapsed;
         }

@@ -280,7 +280,7 @@ namespace DevelopTest
             }
         }
 
-        void PPHostCom_OnError(string errorMsg)
+        void host_OnError(string errorMsg)
         {
             OutText(Color.Red, errorMsg);
         }

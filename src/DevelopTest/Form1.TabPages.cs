@@ -25,8 +25,8 @@ namespace DevelopTest
 
             HexLoader loader = new HexLoader(eFileType.MotorolaS19, 2, 0xFFFF);
 
-            bool bsecret = loader.Load(filename);
-            if (bsecret)
+            bool loaded = loader.Load(filename);
+            if (loaded)
             {
                 rtbCalibration.Text = "Calibration loaded\n";
 
@@ -80,8 +80,8 @@ namespace DevelopTest
             
             HexLoader loader = new HexLoader(eFileType.MotorolaS19, 2, 0xFFFF);
 
-            bool bsecret = loader.Load(filename);
-            if (bsecret)
+            bool loaded = loader.Load(filename);
+            if (loaded)
             {
                 rtbCalibration.Text = "Calibration loaded\n";
 
@@ -558,68 +558,68 @@ namespace DevelopTest
         void AddSimulatedStroke()
         {
             rowerGraphList.Clear();
-            List<int> foobar2 = new List<int>();
-            foobar2.Add(20299);
-            foobar2.Add(114);
-            foobar2.Add(132);
-            foobar2.Add(156);
-            foobar2.Add(190);
-            foobar2.Add(234);
-            foobar2.Add(32);
-            foobar2.Add(180);
-            foobar2.Add(104);
-            foobar2.Add(81);
-            foobar2.Add(69);
-            foobar2.Add(60);
-            foobar2.Add(54);
-            foobar2.Add(50);
-            foobar2.Add(48);
-            foobar2.Add(45);
-            foobar2.Add(43);
-            foobar2.Add(42);
-            foobar2.Add(42);
-            foobar2.Add(42);
-            foobar2.Add(41);
-            foobar2.Add(42);
-            foobar2.Add(42);
-            foobar2.Add(43);
-            foobar2.Add(33);
-            foobar2.Add(43);
-            foobar2.Add(44);
-            foobar2.Add(47);
-            foobar2.Add(48);
-            foobar2.Add(49);
-            foobar2.Add(52);
-            foobar2.Add(54);
-            foobar2.Add(56);
-            foobar2.Add(59);
-            foobar2.Add(61);
-            foobar2.Add(65);
-            foobar2.Add(69);
-            foobar2.Add(72);
-            foobar2.Add(78);
-            foobar2.Add(86);
-            foobar2.Add(93);
-            foobar2.Add(101);
-            foobar2.Add(34);
+            List<int> samples = new List<int>();
+            samples.Add(20299);
+            samples.Add(114);
+            samples.Add(132);
+            samples.Add(156);
+            samples.Add(190);
+            samples.Add(234);
+            samples.Add(32);
+            samples.Add(180);
+            samples.Add(104);
+            samples.Add(81);
+            samples.Add(69);
+            samples.Add(60);
+            samples.Add(54);
+            samples.Add(50);
+            samples.Add(48);
+            samples.Add(45);
+            samples.Add(43);
+            samples.Add(42);
+            samples.Add(42);
+            samples.Add(42);
+            samples.Add(41);
+            samples.Add(42);
+            samples.Add(42);
+            samples.Add(43);
+            samples.Add(33);
+            samples.Add(43);
+            samples.Add(44);
+            samples.Add(47);
+            samples.Add(48);
+            samples.Add(49);
+            samples.Add(52);
+            samples.Add(54);
+            samples.Add(56);
+            samples.Add(59);
+            samples.Add(61);
+            samples.Add(65);
+            samples.Add(69);
+            samples.Add(72);
+            samples.Add(78);
+            samples.Add(86);
+            samples.Add(93);
+            samples.Add(101);
+            samples.Add(34);
 
-            CommBrakeMsg foobar = new CommBrakeMsg(eCommBrakeCmd.CBC_StatusRower);
-            foobar.AddInt16(0x0000);
-            foobar.AddUInt16((UInt16)dataSetStroke1.tStroke.Count);
-            foobar.AddInt16(20);    //pulseResolution
-            foobar.AddInt16(240);   //IMax =240
-            foobar.AddInt16(420);    //IMaxStroke =420
-            foobar.AddInt16(1018);   //IMaxEnd =1018
-            foobar.AddInt16(6000);   //rpmMax
-            foobar.AddInt16(60);     //rpmStroke
-            foobar.AddInt16(0x5555);    //paddle-Filter
-            foobar.AddInt16(200);    //rpmFilter
-            foobar.AddInt16(198);    //rpmLAFilter
-            foobar.AddInt16(10);    //strokestate
-            foreach (int sample in foobar2)
-                foobar.AddUInt16((UInt16)sample);
+            CommBrakeMsg msg = new CommBrakeMsg(eCommBrakeCmd.CBC_StatusRower);
+            msg.AddInt16(0x0000);
+            msg.AddUInt16((UInt16)dataSetStroke1.tStroke.Count);
+            msg.AddInt16(20);    //pulseResolution
+            msg.AddInt16(240);   //IMax =240
+            msg.AddInt16(420);    //IMaxStroke =420
+            msg.AddInt16(1018);   //IMaxEnd =1018
+            msg.AddInt16(6000);   //rpmMax
+            msg.AddInt16(60);     //rpmStroke
+            msg.AddInt16(0x5555);    //paddle-Filter
+            msg.AddInt16(200);    //rpmFilter
+            msg.AddInt16(198);    //rpmLAFilter
+            msg.AddInt16(10);    //strokestate
+            foreach (int sample in samples)
+                msg.AddUInt16((UInt16)sample);
             a *= 2;
-            foobar.LoopSend();
+            msg.LoopSend();
         }
         private void btnRuderstatusStart_Click(object sender, EventArgs e)
         {
@@ -725,8 +725,8 @@ namespace DevelopTest
             // Pulse text is a comma list. Entries that do not parse are skipped.
             foreach (DataSetStroke.tStrokeRow row in dataSetStroke1.tStroke.AsEnumerable())
             {
-                string[] foobar = row.pulseText.Split(",".ToCharArray());
-                foreach (string s in foobar)
+                string[] pulses = row.pulseText.Split(",".ToCharArray());
+                foreach (string s in pulses)
                 {
                     int val;
                     if (int.TryParse(s, out val))
@@ -799,12 +799,12 @@ namespace DevelopTest
                 string pulseText = dataRow.pulseText;
                 int strokeNo = dataRow.strokeNumber;
 
-                string[] foobar = pulseText.Split(",".ToCharArray());
+                string[] pulses = pulseText.Split(",".ToCharArray());
                 // Each selected stroke goes out as 32, then its pulse values, then 0x10000 plus
                 // the stroke number, with negatives clamped to 0. Rows are sorted by index so the
                 // strokes keep their grid order.
                 routeList.Add(32);
-                foreach (string s in foobar)
+                foreach (string s in pulses)
                 {
                     int val;
                     if (int.TryParse(s, out val))
@@ -933,10 +933,10 @@ namespace DevelopTest
 
                     // Word 4 of the aux values is read as the measured temperature fed into the
                     // controller.
-                    double inOutFlow = msg.GetWord(4);
+                    double temperature = msg.GetWord(4);
                     label_regulation_AuxValues.Text = ascii;
 
-                    regulationCalc(inOutFlow);
+                    regulationCalc(temperature);
 
                     break;
                 case eCommBrakeCmd.CBC_StatusErgo:

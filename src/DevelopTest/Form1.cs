@@ -398,7 +398,7 @@ namespace DevelopTest
 
 
             host = new CommBrakeProtocol();
-            host.OnError += new CommBrake.delegateOnError(PPHostCom_OnError);
+            host.OnError += new CommBrake.delegateOnError(host_OnError);
             host.OnSend += host_OnSend;
             host.OnReceive += host_OnReceive;
             host.OnFlashUpdateInfo += host_OnFlashUpdateInfo;

@@ -54,8 +54,8 @@ namespace DevelopTest
                 // opens normally.
                 try
                 {
-                    Assembly _assembly = Assembly.GetExecutingAssembly();
-                    string[] resourceNames = _assembly.GetManifestResourceNames();
+                    Assembly assembly = Assembly.GetExecutingAssembly();
+                    string[] resourceNames = assembly.GetManifestResourceNames();
 
                     string test = "Plattform2011";
                     // Array.Find returns null when no resource name contains the marker, which
