@@ -498,12 +498,12 @@ namespace CommBrake
                 msgReset.AddUInt16(0xD100);
             msgReset.tag = "Resetting";
             cmdList.Add(msgReset);
-            CommBrakeMsg msgGetVesions = null;
+            CommBrakeMsg msgGetVersions = null;
             if (isBremsCtrl)
             {
                 CommBrakeMsg.NextPacketNr();
-                msgGetVesions = new CommBrakeMsg(eCommBrakeCmd.CBC_GetVersions, "");
-                cmdList.Add(msgGetVesions);
+                msgGetVersions = new CommBrakeMsg(eCommBrakeCmd.CBC_GetVersions, "");
+                cmdList.Add(msgGetVersions);
             }
 
             CommBrakeMsg.NextPacketNr();

@@ -108,7 +108,7 @@ namespace DevelopTest
                                 dataText += "\"" + CommBrakeProtocol.ByteArrayToString(msg.data.GetRange(2, msg.data.Count - 2).ToArray()) + "\"";
                                 break;
                             case 3:
-                                // RowerResulution 
+                                // RowerResolution 
                                 if (msg.dataLength >= 16)
                                 {
                                     dataText += string.Format("transSPU {0} transEncoder {1} RPM2mm {2} physic2physio {3} Watt/sec {4} DA/sec {5} BrakeLVLCnt= {6}",
@@ -117,12 +117,12 @@ namespace DevelopTest
                                         msg.GetWord(8), msg.GetWord(10),
                                         msg.GetWord(12), msg.GetWord(14));
                                     // The trailing word is optional. When present, it is also
-                                    // stored in RowerSPUResultion, so decoding this reply changes
+                                    // stored in RowerSPUResolution, so decoding this reply changes
                                     // form state, not only the text.
                                     if (msg.dataLength >= 18)
                                     {
-                                        RowerSPUResultion = msg.GetWord(16);
-                                        dataText += string.Format(" RowerResultion={0}µs", RowerSPUResultion);
+                                        RowerSPUResolution = msg.GetWord(16);
+                                        dataText += string.Format(" RowerResultion={0}µs", RowerSPUResolution);
                                     }
                                 }
                                 else
@@ -416,7 +416,7 @@ namespace DevelopTest
             this.AcceptButton = this.btnDevToMCT;
         }
 
-        CommBrakeMsg BuildMsgFormString(string simpleMsg)
+        CommBrakeMsg BuildMsgFromString(string simpleMsg)
         {
             // Text after the first ';' or '#' is a comment. Of the rest, the first token is the
             // command in hex and everything after the first ',' or space is the data string.
@@ -452,7 +452,7 @@ namespace DevelopTest
         private void SendCommBrakeMessage()
         {
             string simpleMsg = this.coxBarcode.Text;
-            CommBrakeMsg msg = BuildMsgFormString(simpleMsg);
+            CommBrakeMsg msg = BuildMsgFromString(simpleMsg);
             if (msg != null)
             {
                 // The timeout counter restarts only when no ack is pending. Repeated sends, such
@@ -469,7 +469,7 @@ namespace DevelopTest
         private void btnRecv_Click(object sender, EventArgs e)
         {
             string simpleMsg = this.cbxRecv.Text;
-            CommBrakeMsg msg = BuildMsgFormString(simpleMsg);
+            CommBrakeMsg msg = BuildMsgFromString(simpleMsg);
             if (msg != null)
                 CommBrakeProtocol.protocollReceiver.LoopSend(msg);
         }
@@ -575,7 +575,7 @@ namespace DevelopTest
         {
             string asciiMsg = this.coxAsciiText.Text;
             string[] tmp = asciiMsg.Split(";#".ToCharArray(), 2);
-            // Tabs become spaces here, unlike BuildMsgFormString, which removes them. Comments
+            // Tabs become spaces here, unlike BuildMsgFromString, which removes them. Comments
             // after ';' or '#' are dropped.
             asciiMsg = tmp[0].Replace("\t", " ").Trim();
             // The terminator is "\n\r", in this order.

@@ -34,7 +34,7 @@ namespace DevelopTest
                 // 1, calibration name at 2..15 and device name at 16..35.
                 if (loader.CommentData.Count >= 36)
                 {
-                    byte verion = loader.CommentData[0];
+                    byte version = loader.CommentData[0];
                     SoftwareType softType = new SoftwareType(loader.CommentData[1]);
                     string currentCalib = ByteListToString(loader.CommentData.GetRange(2, 14));
                     string deviceName = ByteListToString(loader.CommentData.GetRange(16, 20));
@@ -44,7 +44,7 @@ namespace DevelopTest
                     // Header marker for kcr data. Unlike the kc0 path, this header goes in before
                     // the image bytes and the data is not crypted here.
                     bl_header.Add(0xcc);
-                    bl_header.Add(verion);
+                    bl_header.Add(version);
                     bl_header.Add((byte)softType.softwareType);
                     cryptedCalibrationData.AddRange(bl_header);
 
@@ -54,7 +54,7 @@ namespace DevelopTest
                     int length = mi.GetUsedSize(0x1E00, 0x100);
                     cryptedCalibrationData.AddRange(mi.GetRange(0x1E00, length));
 
-                    rtbCalibration.AppendText(string.Format("Table version: {0}\n", verion));
+                    rtbCalibration.AppendText(string.Format("Table version: {0}\n", version));
                     rtbCalibration.AppendText(string.Format("SW-Type      : {0}/{1}\n", softType.softwareType, softType.ToString()));
                     rtbCalibration.AppendText(string.Format("Calib        : '{0}'\n", currentCalib));
                     rtbCalibration.AppendText(string.Format("DeviceName   : '{0}'\n", deviceName));
@@ -87,7 +87,7 @@ namespace DevelopTest
 
                 if (loader.CommentData.Count >= 36)
                 {
-                    byte verion = loader.CommentData[0];
+                    byte version = loader.CommentData[0];
                     SoftwareType softType = new SoftwareType(loader.CommentData[1]);
                     string currentCalib = ByteListToString(loader.CommentData.GetRange(2, 14));
                     string deviceName = ByteListToString(loader.CommentData.GetRange(16, 20));
@@ -97,7 +97,7 @@ namespace DevelopTest
                     // 0xc0 marks the data as kc0 output, while LoadFile_kcr writes 0xcc; otherwise
                     // both headers carry the same version and software type bytes.
                     bl_header.Add(0xc0);
-                    bl_header.Add(verion);
+                    bl_header.Add(version);
                     bl_header.Add((byte)softType.softwareType);
 
                    
@@ -116,7 +116,7 @@ namespace DevelopTest
                     // three header bytes are neither crypted nor counted in the offset 418.
                     cryptedCalibrationData.InsertRange(0, bl_header);
 
-                    rtbCalibration.AppendText(string.Format("Table version: {0}\n", verion));
+                    rtbCalibration.AppendText(string.Format("Table version: {0}\n", version));
                     rtbCalibration.AppendText(string.Format("SW-Type      : {0}/{1}\n", softType.softwareType, softType.ToString()));
                     rtbCalibration.AppendText(string.Format("Calib        : '{0}'\n", currentCalib));
                     rtbCalibration.AppendText(string.Format("DeviceName   : '{0}'\n", deviceName));
@@ -749,18 +749,18 @@ namespace DevelopTest
                 var ab = subset.ToList();
                 Console.WriteLine(subset.Count());
                 int sumEncoder = subset.Sum();
-                int sumUS = sumEncoder * RowerSPUResultion;
+                int sumUS = sumEncoder * RowerSPUResolution;
                 float sumPosUS = subset.Where(x => x > 0).Sum();
                 if (sumPosUS > 0)
                 {
-                    // Each count stands for RowerSPUResultion µs. For example, with 10 samples,
+                    // Each count stands for RowerSPUResolution µs. For example, with 10 samples,
                     // resolution 20 and a sum of 1000, the result is 6e9 / 2e6 = 3000.
-                    sumPosUS = 600000000.0f*e.SelectedCount / (100.0f * RowerSPUResultion * sumPosUS);
+                    sumPosUS = 600000000.0f*e.SelectedCount / (100.0f * RowerSPUResolution * sumPosUS);
                 }
                 subset = ruderGraph1.PWMList.Skip(e.SelectedOffset).Take(e.SelectedCount);
                 int sumPWM = subset.Sum();
                 // Only the first four arguments are used by the format string.
-                string text = string.Format("enc={0} pwm={1} RPM={2:0.0} Resolution={3}µs", sumEncoder, sumPWM, sumUS / 1000.0f, sumPosUS, e.SelectedOffset, e.SelectedOffset + e.SelectedCount - 1, e.SelectedCount, RowerSPUResultion);
+                string text = string.Format("enc={0} pwm={1} RPM={2:0.0} Resolution={3}µs", sumEncoder, sumPWM, sumUS / 1000.0f, sumPosUS, e.SelectedOffset, e.SelectedOffset + e.SelectedCount - 1, e.SelectedCount, RowerSPUResolution);
                 tsslLastRecv.Text = text;
             }
             else

@@ -349,7 +349,7 @@ namespace DevelopTest
 
         string currentPortname = "";
         string currentRowerFilename = "";
-        private int RowerSPUResultion = 8;
+        private int RowerSPUResolution = 8;
         CommBrake.ByteList cryptedCalibrationData = new ByteList();
         string calibCurrentFilename = "";
         PID temperaturePID = new PID();

@@ -265,7 +265,7 @@ namespace DevelopTest
             Error(String.Format("at option {0}, parameter missing", param)); 
         }
 
-        static bool isParamter(string tmpString)
+        static bool isParameter(string tmpString)
         {
             return tmpString.Length > 0 && tmpString[0] == '-';
         }
