@@ -368,7 +368,7 @@ namespace CommBrake
 
       CommBrakeMsg.NextPacketNr();
       CommBrakeMsg cmdGetCalInfo = new CommBrakeMsg(eCommBrakeCmd.CBC_GetInfoValues); 
-      cmdGetCalInfo.AddUInt16((UInt16)0);
+      cmdGetCalInfo.AddUInt16(0);
       cmdList.Add(cmdGetCalInfo);
 
       if (uncryptedDataExists)
@@ -434,7 +434,7 @@ namespace CommBrake
           int itemSize = 0;
           // Entries beyond the table get size 0, which rejects further numbers.
           if (minSizeTable != null && entryPos < minSizeTable.Count)
-            itemSize = (Int32)minSizeTable[entryPos];
+            itemSize = minSizeTable[entryPos];
           // Sizes above 4 mark a string field: quoted text of at most that many bytes, zero padded
           // to the full size.
           if (itemSize > 4)
@@ -457,7 +457,7 @@ namespace CommBrake
             // catenate zero filler
             for (int i = strBytes.Length; i < itemSize; i++)
             {
-              byteList.Add((byte)0);
+              byteList.Add(0);
             }
           }
           else
@@ -602,7 +602,7 @@ namespace CommBrake
         // fill missing data with 0xff
         for (int i = dataBytes.Count; i < 416; i++)
         {
-          dataBytes.Add((byte)0xff);
+          dataBytes.Add(0xff);
         }
         // add CRC
         UInt16 crc = CRC16.calc_crc16(0, dataBytes);
@@ -660,8 +660,7 @@ namespace CommBrake
 
       Memory dataMem = new Memory(0, bl, endianType);
       xte.EncryptRange(dataMem);
-      ByteList dataXte = dataMem.GetBytelist(0, (Int32)xte.size);
-      return dataXte;
+      return dataMem.GetBytelist(0, (Int32)xte.size);
       // SECURITY end OF PRIVATE PART
     }
 
@@ -706,8 +705,7 @@ namespace CommBrake
       xte.initvector[1] = 0;
 
       xte.DecryptRange(dataMem);
-      ByteList dataXte = dataMem.GetBytelist(0, (Int32)xte.size);
-      return dataXte;
+      return dataMem.GetBytelist(0, (Int32)xte.size);
       // SECURITY end OF PRIVATE PART
     }
 

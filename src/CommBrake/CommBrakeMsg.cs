@@ -188,13 +188,11 @@ namespace CommBrake {
 
                 res = "OK";
             } catch (Exception ex) {
-                string exmsg = ex.Message;
-         
                 // After a failed write the stream is dropped, so later sends close the port and
                 // report "COM missing" until Set_IO_Stream supplies a new stream.
                 IO_Stream = null;
          
-                res = exmsg;
+                res = ex.Message;
             }
             return res;
         }
@@ -391,8 +389,7 @@ namespace CommBrake {
             try {
                 // GetWord already catches and reports errors itself and returns 0 for a missing
                 // word.
-                UInt32 res = (UInt32)(GetWord(pos) << 16 | GetWord(pos + 2));
-                return res;
+                return (UInt32)(GetWord(pos) << 16 | GetWord(pos + 2));
             } catch { _host.fireError(String.Format("ERROR: No word at pos {0}", pos)); }
             return 0;
         }
@@ -430,8 +427,7 @@ namespace CommBrake {
         }
 
         public void AddBCD8(int value) {
-            byte bcd = int2bcd(value);
-            AddByte(bcd);
+            AddByte(int2bcd(value));
         }
 
         /// <summary>
@@ -442,8 +438,7 @@ namespace CommBrake {
             for (int n = 0; n < 2; n++) {
                 byte part = (byte)(bcd / 100);
                 bcd = (UInt16)(bcd % 100 * 100);
-                byte cbc = int2bcd(part);
-                AddByte(cbc);
+                AddByte(int2bcd(part));
             }
         }
 
@@ -452,8 +447,7 @@ namespace CommBrake {
             for (int n = 0; n < 4; n++) {
                 byte part = (byte)(bcd / 1000000);
                 bcd = bcd % 1000000 * 100;
-                byte cbc = int2bcd(part);
-                AddByte(cbc);
+                AddByte(int2bcd(part));
             }
         }
 

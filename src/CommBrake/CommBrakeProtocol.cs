@@ -118,9 +118,8 @@ namespace CommBrake
                 }
                 base.Dispose(disposing);
             }
-            catch (Exception ex)
+            catch
             {
-                string msg = ex.Message;
             }
         }
 
@@ -272,8 +271,7 @@ namespace CommBrake
             }
             catch (Exception ex)
             {
-                string msg = ex.Message;
-                fireError(msg);
+                fireError(ex.Message);
             }
         }
 

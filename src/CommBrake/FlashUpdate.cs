@@ -143,8 +143,7 @@ namespace CommBrake
                                 }
                                 else
                                 {
-                                    string err = "Too many errors, last error "+errorNr;
-                                    errorStop(err);
+                                    errorStop("Too many errors, last error "+errorNr);
                                     break;
                                 }
                             }
@@ -201,8 +200,7 @@ namespace CommBrake
                             // Calibration requires bootloader revision above 3102.
                             if (bootloaderRevision <= 3102)
                             {
-                                string err = string.Format("Internal failure, calibrating old Bootloader r{0}", bootloaderRevision);
-                                errorStop(err);
+                                errorStop(string.Format("Internal failure, calibrating old Bootloader r{0}", bootloaderRevision));
                             }
                             else
                                 useCurrentBlock = true;
@@ -223,8 +221,7 @@ namespace CommBrake
                             }
                             else
                             {
-                                string err = string.Format("Wrong update file(Boot r{0} for BremsCtrl-Boot r{1}", updateBootRevision, bootloaderRevision);
-                                errorStop(err);
+                                errorStop(string.Format("Wrong update file(Boot r{0} for BremsCtrl-Boot r{1}", updateBootRevision, bootloaderRevision));
                             }
                         }
                     }
@@ -362,8 +359,7 @@ namespace CommBrake
                 int restBytes = blockEnd - currentAddr;
                 if (restBytes > 0)
                 {
-                    const int dataSize = DisplayBlockSize;
-                    int nextBlock = dataSize;
+                    int nextBlock = DisplayBlockSize;
                     if (restBytes < nextBlock)
                         nextBlock = restBytes;
                     CommBrakeMsg msg = new CommBrakeMsg(eCommBrakeCmd.CBC_WriteDataBlock);
@@ -389,10 +385,8 @@ namespace CommBrake
 
         int StartFlashUpdateBremsCtrl(IMemoryImage memoryImage, int startAddr, int stopAddr, short eraseOptions)
         {
-            bool isBremsCtrl = true;
             use32BitAddr = false;
-            int blockCount = StartUpdate(memoryImage, startAddr, stopAddr, isBremsCtrl, eraseOptions);
-            return blockCount;
+            return StartUpdate(memoryImage, startAddr, stopAddr, isBremsCtrl: true, eraseOptions);
         }
 
         public int StartFlashUpdateBremsCtrl(HexLoader hexloader)
@@ -414,8 +408,7 @@ namespace CommBrake
             }
             else
             {
-                const string err = "Invalid file, expected a *.SC file";
-                errorStop(err);
+                errorStop("Invalid file, expected a *.SC file");
                 return 0;
             }
 
@@ -431,10 +424,8 @@ namespace CommBrake
 
         int StartFlashUpdateDisplay(IMemoryImage memoryImage, int startAddr, int stopAddr)
         {
-            bool isBremsCtrl = false;
             use32BitAddr = true;
-            int blockCount = StartUpdate(memoryImage, startAddr, stopAddr, isBremsCtrl);
-            return blockCount;
+            return StartUpdate(memoryImage, startAddr, stopAddr, isBremsCtrl: false);
         }
 
         public int StartFlashUpdateDisplay(HexLoader hexloader)

@@ -16,8 +16,7 @@ namespace CommBrake
 
         public UInt16 data16(int idx)
         {
-            UInt16 val = (UInt16)((data[idx] * 256) + data[idx + 1]);
-            return val;
+            return (UInt16)((data[idx] * 256) + data[idx + 1]);
         }
 
         public int linearAddr
@@ -216,7 +215,6 @@ namespace CommBrake
                             addr = 0;
 
                             int count = 0;
-                            count = 0;
                             for(; count < addrLen; count ++)
                             if (GetHexByte(ref line, ref pos, out temp))
                             {

@@ -317,7 +317,7 @@ namespace CommBrake
                                 }
                                 break;
                             default:
-                                lastError = String.Format("Line({0}): Unknown record type {1}", numLine, ((eRecordType)hexLine.record_type).ToString());
+                                lastError = String.Format("Line({0}): Unknown record type {1}", numLine, hexLine.record_type.ToString());
                                 return false;
                         }
                     }

@@ -62,8 +62,7 @@ namespace CommBrake
             }
             else
             {
-                List<UInt16> wordlist = new List<UInt16>();
-                wordlist = new WordList(byteList, endianType);
+                List<UInt16> wordlist = new WordList(byteList, endianType);
                 foreach (UInt16 w in wordlist)
                 {
                     m_memory[addr++].value = w;

@@ -103,8 +103,7 @@ namespace DevelopCommBrake
             // I_sum builds up across calls with whichever gain set is active on each call. It
             // keeps growing until Reset() is called.
             I_sum += Iwert;
-            var Out = Pwert + I_sum + Dwert;
-            return Out;
+            return Pwert + I_sum + Dwert;
         }
         /// <summary>
         /// Konstruktor

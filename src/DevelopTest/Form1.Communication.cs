@@ -315,9 +315,8 @@ namespace DevelopTest
                     rtb.ScrollToCaret();
                 }
             }
-            catch (Exception e)
+            catch
             {
-                string tmp = e.Message;
             }
         }
         void OutText(Color color, string errorMsg)
@@ -437,9 +436,7 @@ namespace DevelopTest
             // If parsing fails, cmd stays 0 and a message with command 0 is still built. For
             // example, "1A" gives 0x1A.
             Byte.TryParse(tmp[0], NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture, out cmd);
-            CommBrakeMsg msg = new CommBrakeMsg(cmd, dataString);
-
-            return msg;
+            return new CommBrakeMsg(cmd, dataString);
         }
 
         private void btnSendMessage_Click(object sender, EventArgs e)
@@ -800,8 +797,7 @@ namespace DevelopTest
                         this.rtbCalibration.ReadOnly = false;
                         using (StreamReader sr = new StreamReader(new FileStream(filename, FileMode.Open, FileAccess.Read)))
                         {
-                            string s = sr.ReadToEnd();
-                            rtbCalibration.Text = s;
+                            rtbCalibration.Text = sr.ReadToEnd();
                         }
                     }
                 }

@@ -137,14 +137,11 @@ namespace DevelopTest
         /// </summary>
         bool LoadResourceFile(HexLoader hexLoader)
         {
-            System.Reflection.Assembly _assembly;
-            _assembly = System.Reflection.Assembly.GetExecutingAssembly();
+            System.Reflection.Assembly assembly = System.Reflection.Assembly.GetExecutingAssembly();
 
-            var stream = new StreamReader(_assembly.GetManifestResourceStream(Program.resourceFile), System.Text.Encoding.UTF8);
+            var stream = new StreamReader(assembly.GetManifestResourceStream(Program.resourceFile), System.Text.Encoding.UTF8);
 
-            bool loaderResult = hexLoader.Load(stream);
-
-            return loaderResult;
+            return hexLoader.Load(stream);
         }
         private void btnUpdateDisplay_Click(object sender, EventArgs e)
         {
@@ -746,7 +743,6 @@ namespace DevelopTest
                 // the filter.
                 List<int> posVals = ruderGraph1.StrokeList.values.Where(x => x < 0 || (x & ~0x0FFF)==0).ToList();
                 IEnumerable<int> subset = posVals.Skip(e.SelectedOffset).Take(e.SelectedCount);
-                var ab = subset.ToList();
                 Console.WriteLine(subset.Count());
                 int sumEncoder = subset.Sum();
                 int sumUS = sumEncoder * RowerSPUResolution;
@@ -949,7 +945,7 @@ namespace DevelopTest
         {
             if (checkBox_regulationEnabled.Checked == true)
             {
-                double power = temperaturePID.Calculate((decimal)istTemperature, (decimal)nud_regulationTemperature.Value);
+                double power = temperaturePID.Calculate((decimal)istTemperature, nud_regulationTemperature.Value);
                     
                 //limit the power
                 if (power < 0)

@@ -488,8 +488,7 @@ namespace DevelopTest
                     }
                     else if (!host.flashUpdate.isRunning && updateInfo.written >= 0)
                     {
-                        DateTime now = DateTime.Now;
-                        TimeSpan ts = now - flashStartTime;
+                        TimeSpan ts = DateTime.Now - flashStartTime;
                         string s = String.Format("Flash finished (duration {0:N2} seconds)", ts.TotalSeconds);
                         lblServiceCalibResult.Text = s;
                         lblServiceCalibResult.ForeColor = Color.Green;
@@ -580,9 +579,8 @@ namespace DevelopTest
                         ServiceReceived(msg);
                 }
             }
-            catch (Exception err)
+            catch
             {
-                string ss = err.Message;
             }
         }
 

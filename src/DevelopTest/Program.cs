@@ -57,10 +57,9 @@ namespace DevelopTest
                     Assembly assembly = Assembly.GetExecutingAssembly();
                     string[] resourceNames = assembly.GetManifestResourceNames();
 
-                    string test = "Plattform2011";
                     // Array.Find returns null when no resource name contains the marker, which
                     // leaves auto start off and resourceFile null.
-                    resourceFile = Array.Find(resourceNames, s => s.Contains(test));
+                    resourceFile = Array.Find(resourceNames, s => s.Contains("Plattform2011"));
                     Console.WriteLine("Result: " + resourceFile);
                     if(resourceFile != null)
                     {
@@ -221,7 +220,7 @@ namespace DevelopTest
 
             string tmpString;
             if (GetNextParam(out tmpString))
-                result = (int)StringToNumber(tmpString);
+                result = StringToNumber(tmpString);
             else
                 ErrorParameterMissing(param); 
         }

@@ -28,8 +28,8 @@ namespace RENBEBEX.Cryptography
 
             for (int i = (int)startAddr; i < startAddr + size; i += 8 / memory.WordSize)
             {
-                v[0] = (UInt32)memory.ReadValue32(i, bigEndian);
-                v[1] = (UInt32)memory.ReadValue32(i + (4 / memory.WordSize), bigEndian);
+                v[0] = memory.ReadValue32(i, bigEndian);
+                v[1] = memory.ReadValue32(i + (4 / memory.WordSize), bigEndian);
                 xtea.encipher(v, key, v0);
                 memory.WriteValue32(i, bigEndian, v[0]);
                 memory.WriteValue32(i + (4 / memory.WordSize), bigEndian, v[1]);
@@ -46,8 +46,8 @@ namespace RENBEBEX.Cryptography
             bool bigEndian = memory.endianType == eEndian.Big;
             for (int i = (int)startAddr; i < startAddr + size; i += 8 / memory.WordSize)
             {
-                v[0] = oldv[0] = (UInt32)memory.ReadValue32(i, bigEndian);
-                v[1] = oldv[1] = (UInt32)memory.ReadValue32(i +  (4 / memory.WordSize), bigEndian);
+                v[0] = oldv[0] = memory.ReadValue32(i, bigEndian);
+                v[1] = oldv[1] = memory.ReadValue32(i +  (4 / memory.WordSize), bigEndian);
 
                 xtea.decipher(v, key, v0);
                 memory.WriteValue32(i, bigEndian, v[0]);
