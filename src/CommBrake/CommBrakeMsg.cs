@@ -42,7 +42,7 @@ namespace CommBrake {
         public CommBrakeMsg(byte cmd, string hexString) : this() {
             byteList.Clear();
             // add header
-            byteList.Add(2);
+            byteList.Add((byte)eAsciiChar.STX);
             byteList.Add(globalPacketNr);
             byteList.Add(cmd);
             byteList.Add(0);
@@ -94,7 +94,7 @@ namespace CommBrake {
                 isAsciiMessage = false;
                 isComplete = false;
                 byteList.Clear();
-                byteList.Add(2);
+                byteList.Add((byte)eAsciiChar.STX);
                 byteList.Add(globalPacketNr);
                 byteList.Add((byte)value);
                 byteList.Add(0);
@@ -230,7 +230,7 @@ namespace CommBrake {
                 byteList.Add((byte)(crc >> 8));
                 byteList.Add((byte)crc);
 
-                byteList.Add(3);
+                byteList.Add((byte)eAsciiChar.ETX);
                 isComplete = true;
             }
         }
@@ -251,8 +251,8 @@ namespace CommBrake {
             // escaped bytes
             for (int n = 1; n < byteList.Count - 1; n++) {
                 byte ch = byteList[n];
-                if (ch == 0x02 || ch == 0x03 | ch == 0x10) {
-                    rt.Add(0x10);
+                if (ch == (byte)eAsciiChar.STX || ch == (byte)eAsciiChar.ETX | ch == (byte)eAsciiChar.DLE) {
+                    rt.Add((byte)eAsciiChar.DLE);
                     ch ^= 0x20;
                 }
                 rt.Add(ch);
@@ -275,13 +275,13 @@ namespace CommBrake {
             for (int n = 0; n < rawList.Count; n++) {
                 byte val = rawList[n];
                 switch (val) {
-                    case 0x02: // STX
+                    case (byte)eAsciiChar.STX:
                         sb.Append("<STX> ");
                         break;
-                    case 0x03: // ETX
+                    case (byte)eAsciiChar.ETX:
                         sb.Append("<ETX> ");
                         break;
-                    case 0x10: // DLE escape
+                    case (byte)eAsciiChar.DLE:
                         sb.Append("<DLE> ");
                         break;
                     default:
@@ -309,12 +309,12 @@ namespace CommBrake {
                     // STX and ETX are labelled only in the first and last position. Elsewhere they
                     // appear as hex.
                     if (n==0 || n==byteList.Count-1) {
-                        if (val == 0x02 || val == 0x03) {
+                        if (val == (byte)eAsciiChar.STX || val == (byte)eAsciiChar.ETX) {
                             switch (val) {
-                                case 0x02: // STX
+                                case (byte)eAsciiChar.STX:
                                     sb.Append("<STX> ");
                                     break;
-                                case 0x03: // ETX
+                                case (byte)eAsciiChar.ETX:
                                     sb.Append("<ETX> ");
                                     break;
                             }
@@ -533,18 +533,18 @@ namespace CommBrake {
 
                 // A bare STX inside a frame starts a new one. The partial frame is reported and
                 // dropped, and this STX is then stored as the first byte of the new frame.
-                if (recvPos > 0 && ch == 2) {
+                if (recvPos > 0 && ch == (byte)eAsciiChar.STX) {
                     _host.fireError(String.Format("STX received while receiving message '{0}'", CommBrakeMsg.rawString(rawList)));
                     clearMsg();
                 }
 
-                if (recvPos == 0 && ch != 0x02) {
+                if (recvPos == 0 && ch != (byte)eAsciiChar.STX) {
                     _host.fireError(String.Format("STX expected, received 0x{0:X2}", ch));
                     clearMsg();
                     return;
                 }
 
-                if (ch == 0x03) {
+                if (ch == (byte)eAsciiChar.ETX) {
                     rawList.Add(ch);
                     msg.AddByte(ch);
                     // message done
@@ -592,7 +592,7 @@ namespace CommBrake {
                     if (nextDLE) {
                         nextDLE = false;
                         ch ^= 0x20;
-                    } else if (ch == 0x10) {
+                    } else if (ch == (byte)eAsciiChar.DLE) {
                         nextDLE = true;
                     }
                     if (!nextDLE) {

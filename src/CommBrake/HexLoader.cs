@@ -274,7 +274,7 @@ namespace CommBrake
                                 break;
                             case eRecordType.Data:
                                 hexLine.SetMemory(memory);
-                                if (((int)hexLine.record_type == 0) && (hexLine.len > 0))
+                                if ((hexLine.record_type == eRecordType.Data) && (hexLine.len > 0))
                                 {
                                     if (hexLine.linearAddr < first_addr) first_addr = hexLine.linearAddr;
                                     if ((hexLine.linearAddr + hexLine.len) > last_addr) last_addr = hexLine.linearAddr + hexLine.len;

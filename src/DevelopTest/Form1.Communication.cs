@@ -99,12 +99,12 @@ namespace DevelopTest
                                 dataText += string.Format("TableVersion {0} CalType {1} SWType {2} minWatt{3} maxWatt {4} stdEnergy {5} stdMetric {6} drehzAbh {7}",
                                     msg.GetWord(2), msg.GetWord(4), msg.GetWord(6), msg.GetWord(8), msg.GetWord(10), msg.GetWord(12), msg.GetWord(14), msg.GetWord(16));
                                 break;
-                            case 1:
+                            case (int)ServiceInfos.ProductName:
                                 // Skips the 2-byte index word and shows the rest of the payload as
                                 // a quoted string.
                                 dataText += "\"" + CommBrakeProtocol.ByteArrayToString(msg.data.GetRange(2, msg.data.Count - 2).ToArray()) + "\"";
                                 break;
-                            case 2:
+                            case (int)ServiceInfos.ElnerioName:
                                 dataText += "\"" + CommBrakeProtocol.ByteArrayToString(msg.data.GetRange(2, msg.data.Count - 2).ToArray()) + "\"";
                                 break;
                             case 3:
@@ -554,7 +554,7 @@ namespace DevelopTest
                     serviceIdx = 100; //Stop requesting
                     break;
             }
-            if (serviceExpectedResponse == 0 && msg != null)
+            if (serviceExpectedResponse == eCommBrakeCmd.CBC_SetBrakePwr && msg != null)
                 serviceExpectedResponse = msg.cmd;
             if (msg != null)
             {

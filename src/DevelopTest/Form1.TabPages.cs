@@ -799,7 +799,7 @@ namespace DevelopTest
                 // Each selected stroke goes out as 32, then its pulse values, then 0x10000 plus
                 // the stroke number, with negatives clamped to 0. Rows are sorted by index so the
                 // strokes keep their grid order.
-                routeList.Add(32);
+                routeList.Add((int)RuderMarker.STROKE_BEGIN);
                 foreach (string s in pulses)
                 {
                     int val;
@@ -808,7 +808,7 @@ namespace DevelopTest
                         routeList.Add(val);
                     }
                 }
-                routeList.Add(0x10000 + Math.Max(0, strokeNo));
+                routeList.Add((int)RuderMarker.STROKE_NUMBER + Math.Max(0, strokeNo));
             }
             ruderGraph1.SetStrokeRoute(routeList);
         }

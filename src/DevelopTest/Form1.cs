@@ -595,7 +595,7 @@ namespace DevelopTest
                 // A sample of 32 marks the start of a new stroke. The samples gathered so far are
                 // first flushed into a table row. The marker itself is then added as the first
                 // sample of the next stroke.
-                if (val == 32) //Ident erkannt -> neuer Schlagzyklus
+                if (val == (int)RuderMarker.STROKE_BEGIN) //Ident erkannt -> neuer Schlagzyklus
                     FinishStrokeSamples(msg);
                 rowerGraphList.Add(val);
             }
