@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 3, 4 and 9 through the window, against the stand-in device.</summary>
+    /// <summary>Port, debug messages and service through the window, against the stand-in device.</summary>
     public class DeviceTests
     {
         [Fact]

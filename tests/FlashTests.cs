@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 5, 6 and 7: flashing the brake controller and the display, writing calibrations.</summary>
+    /// <summary>Flashing the brake controller and the display, writing calibrations.</summary>
     public class FlashTests
     {
         /// <summary>An S19 brake update as the tool reads it: words from 0x600, word 0x1FEA as given.</summary>

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 15: the library's own calls as the tool and a COM client use them.</summary>
+    /// <summary>The library's own calls as the tool and a COM client use them.</summary>
     public class LibraryTests
     {
         readonly CommBrakeProtocol host = new CommBrakeProtocol();

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The parts the rower view (job 12) rests on: the stroke table and the graph.</summary>
+    /// <summary>The parts the rower view rests on: the stroke table and the graph.</summary>
     public class RowerPartsTests
     {
         [Fact]

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 12 (rower) and job 13 (temperature regulation) through the window, against the stand-in.</summary>
+    /// <summary>The rower and the temperature regulation through the window, against the stand-in.</summary>
     public class RowerRegulationTests
     {
         static void Mouse(RuderGraph graph, string method, int x)

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 10: the power simulation (F5) through PowerCalculator after a table was parsed.</summary>
+    /// <summary>The power simulation (F5) through PowerCalculator after a table was parsed.</summary>
     public class SimulationTests
     {
         [Fact]

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 1 (start and options) and job 11 (activation).</summary>
+    /// <summary>Start options and activation.</summary>
     public class StartTests
     {
         [Fact]

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 2: a build with a bundled display image starts as the "Plattform2011 Updater".</summary>
+    /// <summary>A build with a bundled display image starts as the "Plattform2011 Updater".</summary>
     public class UpdaterTests
     {
         static void Copy(string from, string to)
