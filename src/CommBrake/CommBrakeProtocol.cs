@@ -69,8 +69,8 @@ namespace CommBrake
             serialPort.ErrorReceived += serialPort_ErrorReceived;
             try
             {
-                Assembly thisExe = System.Reflection.Assembly.GetExecutingAssembly();
-                object[] custs = thisExe.GetCustomAttributes(typeof(AssemblyFileVersionAttribute), true);
+                Assembly thisAssembly = System.Reflection.Assembly.GetExecutingAssembly();
+                object[] custs = thisAssembly.GetCustomAttributes(typeof(AssemblyFileVersionAttribute), true);
                 // Throws if the attribute is absent; the empty catch then leaves revision at its
                 // initial value.
                 AssemblyFileVersionAttribute ver = (AssemblyFileVersionAttribute)custs[0];
